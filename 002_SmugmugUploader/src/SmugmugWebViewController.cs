@@ -1,0 +1,361 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Xml;
+using Foundation;
+using AppKit;
+using ObjCRuntime;
+using WebKit;
+using System.ComponentModel;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+using OAuth;
+
+namespace SmugmugUploader
+{
+    [Register("SmugmugWebViewController")]
+    public class SmugmugWebViewController : NSWindowController
+    {
+        #region Private Variables
+        private MainWindowController parentObj;
+        private string callingWindowP = string.Empty;
+        bool running = true;
+
+        private BackgroundWorker bgw_putIntoLogEntries;
+
+		#region Outlets
+		[Outlet]
+		WebKit.WebView smugWebView { get; set; }
+		#endregion
+
+		#endregion
+
+		#region Public Variables
+
+		public string urlToPass = string.Empty;
+        public bool authenticated;
+        #endregion
+
+        #region Constructors
+
+        // Called when created from unmanaged code
+        public SmugmugWebViewController(IntPtr handle)
+            : base(handle)
+        {
+        }
+        
+        // Called when created directly from a XIB file
+		[Export("initWithCoder:")]
+		public SmugmugWebViewController(NSCoder coder)
+            : base(coder)
+		{
+		}
+		
+		// Call to load from the XIB/NIB file
+        public SmugmugWebViewController()
+            : base("SmugmugWebView")
+		{
+		}
+		
+        public SmugmugWebViewController(MainWindowController frmparentDravotiaL, string callingWindowL)
+            : base("SmugmugWebView")
+        {
+            parentObj = frmparentDravotiaL;
+            callingWindowP = callingWindowL;
+
+            bgw_putIntoLogEntries = new BackgroundWorker();
+            bgw_putIntoLogEntries.DoWork += new DoWorkEventHandler(bgw_putIntoLogEntries_DoWork);
+            bgw_putIntoLogEntries.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgw_putIntoLogEntries_RunWorkerCompleted);
+        }
+
+		#endregion
+
+		#region EventHandlers
+
+        public override void AwakeFromNib()
+        {
+            base.AwakeFromNib();
+            AuthenticateSmugmug();
+        }
+
+        #endregion
+
+        #region Background Workers
+        
+        void bgw_putIntoLogEntries_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                string rtrnVal = e.Argument.ToString();
+                GlobalConstFile.postToLogentries(GlobalConstFile.token_log_flickr, rtrnVal + DateTime.Now);
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        void bgw_putIntoLogEntries_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+        }
+        #endregion
+
+        #region Public Methods
+        public void AuthenticateSmugmug()
+        {
+            try
+            {
+            	
+                Window.WindowShouldClose += (sender) => { Close(); return true; };
+                
+                clearCookie();
+                this.Close();
+                string outUrl, outParams;
+                
+                OAuth.OAuthBase oAuth = new OAuth.OAuthBase();
+                Running = true;
+                try
+                {
+                    Uri uri = new Uri("https://api.smugmug.com/services/oauth/getRequestToken.mg");
+                    string consumerKey = GlobalConstFile.Smugmug_CONSUMER_KEY;
+                    string consumerSecret = GlobalConstFile.Smugmug_CONSUMER_SECRET;
+
+                    string timeStamp = oAuth.GenerateTimeStamp();
+                    string nonce = oAuth.GenerateNonce();
+                    oAuth.includeVersion = true;
+
+                    string signature = oAuth.GenerateSignature(uri, consumerKey, consumerSecret, String.Empty, String.Empty, "GET", timeStamp, nonce, OAuthBase.SignatureTypes.HMACSHA1, out outUrl, out outParams);
+                    string strURI = outUrl + "?" + outParams + "&oauth_signature=" + oAuth.UrlEncode(signature);
+
+                    Uri URI = new Uri(strURI);
+
+                    HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URI);
+                    HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse();
+                    StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream());
+
+                    string responseString = myReader.ReadToEnd();
+                    myReader.Close();
+
+                    if (responseString.Contains("oauth_token=") && responseString.Contains("oauth_token_secret="))
+                    {
+                    	
+                        GlobalConstFile.RespToken_Smg = responseString.Split('&')[0].Replace("oauth_token=", String.Empty);
+                        GlobalConstFile.RespSecret_Smg = responseString.Split('&')[1].Replace("oauth_token_secret=", String.Empty);
+
+                        uri = new Uri("https://api.smugmug.com/services/oauth/authorize.mg?Access=Full&Permissions=Modify");
+
+                        timeStamp = oAuth.GenerateTimeStamp();
+                        nonce = oAuth.GenerateNonce();
+                        oAuth.includeVersion = true;
+
+                        signature = oAuth.GenerateSignature(uri, consumerKey, consumerSecret, GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg, "GET", timeStamp, nonce, OAuthBase.SignatureTypes.HMACSHA1, out outUrl, out outParams);
+                        strURI = outUrl + "?" + outParams + "&oauth_signature=" + oAuth.UrlEncode(signature);
+
+                        URI = new Uri(strURI);
+                        
+                        smugWebView.FinishedLoad += HandleFinishedLoad;
+                        smugWebView.MainFrameUrl = URI.AbsoluteUri;
+                    }
+
+                }
+                catch (Exception)
+                {
+
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+        public void HandleFinishedLoad(object senders, WebFrameEventArgs e)
+        {
+            try
+            {
+                string curURL = ((WebView)senders).MainFrameUrl.ToString();
+                Console.WriteLine(curURL);
+                if (curURL.ToString().Contains("https://www.photobackup.example/") && GlobalConstFile.Smugmug_User_ID == String.Empty)
+                {
+                	authenticated = true;
+                    Uri aURL = new Uri(curURL);
+
+                    string parameters = aURL.Query;
+
+                    urlToPass = parameters;
+
+                    OAuthBase oAuth = new OAuthBase();
+                    string outUrl, outParams;
+
+                    Uri uri = new Uri("https://api.smugmug.com/services/oauth/getAccessToken.mg");
+                    string consumerKey = GlobalConstFile.Smugmug_CONSUMER_KEY;
+                    string consumerSecret = GlobalConstFile.Smugmug_CONSUMER_SECRET;
+
+                    string timeStamp = oAuth.GenerateTimeStamp();
+                    string nonce = oAuth.GenerateNonce();
+                    oAuth.includeVersion = true;
+
+                    string signature = oAuth.GenerateSignature(uri, consumerKey, consumerSecret, GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg, "GET", timeStamp, nonce, OAuthBase.SignatureTypes.HMACSHA1, out outUrl, out outParams);
+                    string strURI = outUrl + "?" + outParams + "&oauth_signature=" + oAuth.UrlEncode(signature);
+
+                    Uri URI = new Uri(strURI);
+
+                    HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URI);
+                    HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse();
+                    StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream());
+
+                    string responseString = myReader.ReadToEnd();
+                    myReader.Close();
+
+                    if (responseString.Contains("oauth_token=") && responseString.Contains("oauth_token_secret="))
+                    {
+                        GlobalConstFile.RespToken_Smg = responseString.Split('&')[0].Replace("oauth_token=", String.Empty);
+                        GlobalConstFile.RespSecret_Smg = responseString.Split('&')[1].Replace("oauth_token_secret=", String.Empty);
+                    }
+
+                    uri = new Uri("https://secure.smugmug.com/services/api/rest/1.3.0/?method=smugmug.auth.checkAccessToken");
+                    consumerKey = GlobalConstFile.Smugmug_CONSUMER_KEY;
+                    consumerSecret = GlobalConstFile.Smugmug_CONSUMER_SECRET;
+
+                    timeStamp = oAuth.GenerateTimeStamp();
+                    nonce = oAuth.GenerateNonce();
+                    oAuth.includeVersion = true;
+
+                    signature = oAuth.GenerateSignature(uri, consumerKey, consumerSecret, GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg, "GET", timeStamp, nonce, OAuthBase.SignatureTypes.HMACSHA1, out outUrl, out outParams);
+                    strURI = outUrl + "?" + outParams + "&oauth_signature=" + oAuth.UrlEncode(signature);
+
+                    URI = new Uri(strURI);
+
+                    webRequest = (HttpWebRequest)WebRequest.Create(URI);
+                    httpWResponse = (HttpWebResponse)webRequest.GetResponse();
+                    myReader = new StreamReader(httpWResponse.GetResponseStream());
+
+                    responseString = myReader.ReadToEnd();
+                    myReader.Close();
+
+                    if (!responseString.Contains("fail"))
+                    {
+                        XmlDocument xmldoc = new XmlDocument();
+                        xmldoc.LoadXml(responseString);
+                        string jsonText = JsonConvert.SerializeXmlNode(xmldoc);
+
+                        JObject objJsonData = JObject.Parse(jsonText);
+                        string[] smugUserDetails = { objJsonData["rsp"]["Auth"]["User"]["@id"].ToString(), objJsonData["rsp"]["Auth"]["User"]["@Name"].ToString() };
+                        GlobalConstFile.Smugmug_User_ID = smugUserDetails[0].ToString();
+                        GlobalConstFile.Smugmug_User_Name = smugUserDetails[1].ToString();
+
+                        if (GlobalConstFile.GoogleEmail != string.Empty)
+                        {
+                            if (!bgw_putIntoLogEntries.IsBusy)
+                                bgw_putIntoLogEntries.RunWorkerAsync("Email > " + GlobalConstFile.GoogleEmail + "smugmug account added" + DateTime.Now);
+                        }
+                        else
+                        {
+                            if (!bgw_putIntoLogEntries.IsBusy)
+                                bgw_putIntoLogEntries.RunWorkerAsync("Email > " + GlobalConstFile.FacebookEmail + "smugmug account added" + DateTime.Now);
+                        }
+
+                        bool exist = GlobalConstFile.checkFolderOrAccountExist(String.Empty, "account", GlobalConstFile.Smugmug_User_ID);
+                        if (!exist)
+                        {
+                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("account", GlobalConstFile.Smugmug_User_Name, String.Empty, GlobalConstFile.Smugmug_User_ID,
+                                                                            GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg);
+                            GlobalConstFile.updateAccountInfoInMainDB(GlobalConstFile.SmugmugUploader_UserEmail, GlobalConstFile.Smugmug_User_Name, GlobalConstFile.Smugmug_User_ID);
+                            if (this.callingWindowP.ToUpper() == "NEW")
+                            {
+                                this.parentObj.AddNewAccountToList(smugUserDetails[1].ToString(), "NEW");
+
+                                this.parentObj.GetAddedFolders_exist();
+                            }
+                            else if (this.callingWindowP.ToUpper() == "OLD")
+                            {
+                                this.parentObj.AddNewAccountToList(smugUserDetails[1].ToString(), "OLD");
+
+                                this.parentObj.GetAddedFolders_exist();
+                            }
+                        }
+                        else
+                        {
+                        	var alert = new NSAlert
+						    {
+						        AlertStyle = NSAlertStyle.Informational,
+						        InformativeText = "",
+						        MessageText = "Account already added."
+						    };
+						    alert.AddButton("Ok");
+						    var result = alert.RunModal();
+                        }
+
+                        this.Close();
+                    }
+                    else
+                    {
+                    	var alert = new NSAlert
+					    {
+					        AlertStyle = NSAlertStyle.Informational,
+					        InformativeText = "",
+					        MessageText = "Token invalid/expired."
+					    };
+					    alert.AddButton("Ok");
+					    var result = alert.RunModal();
+                    }
+
+                    this.Close();
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+        #endregion
+
+        #region Properties
+        public bool Running
+        {
+            get { return running; }
+            private set { running = value; }
+        }
+        #endregion
+
+        public override void Close()
+        {
+            base.Close();
+            this.Window.Close();
+            Running = false;
+        }
+        
+        #region private Methods
+		
+		public void clearCookie()
+		{
+			var storage = NSHttpCookieStorage.SharedStorage;
+		    var cookies = storage.Cookies;
+		    foreach (NSHttpCookie cookie in cookies)
+		    {
+		        storage.DeleteCookie(cookie);
+		    }
+		}
+
+		//Releases the Designer Outlets.
+		void ReleaseDesignerOutlets()
+		{
+		    if (smugWebView != null) {
+		        smugWebView.Dispose();
+		        smugWebView = null;
+		    }
+		}
+		
+		#endregion
+		
+        #region Helper Methods
+
+        // Shortcut for accessing the typed window
+        public new SmugmugWebView Window
+        {
+            get { return (SmugmugWebView)base.Window; }
+        }
+
+        #endregion
+    }
+}
