@@ -1095,7 +1095,7 @@ namespace SmugmugUploader
                         GlobalConstFile.SmugmugUploader_UserEmail = emailAddress;
                         GlobalConstFile.verifyUserAndFix(emailAddress, "Smugmug Uploader", "Windows", "Free");
                         string result = GlobalConstFile.getUserPaidOrFree(emailAddress);
-                        if (result == "0")
+                        if (result.ToUpper() == "FREE")
                         {
                             this.Dispatcher.Invoke((Action)(() =>
                             {
@@ -1103,7 +1103,7 @@ namespace SmugmugUploader
                                 this.Title = "Smugmug Uploader (Free)";
                             }));
                         }
-                        else
+                        else if (result.ToUpper() == "PAID")
                         {
                             this.Dispatcher.Invoke((Action)(() =>
                             {
