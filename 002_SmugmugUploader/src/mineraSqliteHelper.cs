@@ -33,6 +33,23 @@ namespace SmugmugUploader
 
         private static string conStr = mineraAppDataFolderFileNameDb();
 
+        /// <summary>
+        /// Creates the database at dbPath, and its folder, from the schema built into the program
+        /// (smugmugUploader.sql) when the file is missing, as on the first start.
+        /// </summary>
+        public static void createDatabaseIfMissing(string dbPath)
+        {
+            if (File.Exists(dbPath)) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
+            using (StreamReader schema = new StreamReader(typeof(mineraSqliteHelper).Assembly.GetManifestResourceStream("smugmugUploader.sql")))
+            using (SQLiteConnection con = new SQLiteConnection("data source=" + dbPath))
+            {
+                con.Open();
+                using (SQLiteCommand command = new SQLiteCommand(schema.ReadToEnd(), con))
+                    command.ExecuteNonQuery();
+            }
+        }
+
         public static int insertDeleteUpdateQuery(string query)
         {
             lock (typeof(mineraSqliteHelper))
