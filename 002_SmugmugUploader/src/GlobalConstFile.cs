@@ -224,6 +224,7 @@ namespace SmugmugUploader
                 if (dtUser.Rows.Count > 0)
                 {
                     AffiliateCode = dtUser.Rows[0]["affiliateCode"].ToString();
+                    user_id_mineraTUser = dtUser.Rows[0]["loginId"].ToString();
 
                     updateExistingUserInMainDB(email);
 
