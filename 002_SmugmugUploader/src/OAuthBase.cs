@@ -20,8 +20,6 @@ namespace OAuth
         /// <summary>Adds oauth_version=1.0 to the signed parameters when true.</summary>
         public bool includeVersion;
 
-        private static readonly Random random = new Random();
-
         /// <summary>Seconds since 1970-01-01 UTC.</summary>
         public string GenerateTimeStamp()
         {
@@ -30,10 +28,7 @@ namespace OAuth
 
         public string GenerateNonce()
         {
-            lock (random)
-            {
-                return random.Next(123400, 9999999).ToString() + Guid.NewGuid().ToString("N");
-            }
+            return Guid.NewGuid().ToString("N");
         }
 
         /// <summary>
