@@ -18,6 +18,8 @@ public class MineraLogMsgTests
             Serilog.ILogger logger = mineraLogMsg.initializeLogger(null, "test-token");
             mineraLogMsg.logMessage(logger, "folder upload started");
 
+            Assert.True(listener.Pending());
+
             using (TcpClient client = listener.AcceptTcpClient())
             using (StreamReader reader = new StreamReader(client.GetStream()))
             {
