@@ -6,11 +6,18 @@ public class SmugmugUploadHelperTests
 {
     [Theory]
     [InlineData(@"C:\pics\a.JPG", "photo")]
-    [InlineData(@"C:\pics\b.mov", "video")]
     [InlineData(@"C:\pics\notes.txt", "")]
     public void GetPhotoOrVideoGoesByTheExtensionInAnyCase(string path, string expected)
     {
         Assert.Equal(expected, SmugmugUploadHelper.GetPhotoOrVideo(path));
+    }
+
+    [Fact]
+    public void GetPhotoOrVideoCallsVideoEveryExtensionThatTheScanQueuesAsAVideo()
+    {
+        // ucAddFolder's scan queues these as videos; one it doesn't know is uploaded on every pass.
+        foreach (string extension in new[] { ".AVI", ".MP4", ".mov", ".3GP", ".MPEG", ".FLV", ".WMV", ".WAV", ".mkv" })
+            Assert.Equal("video", SmugmugUploadHelper.GetPhotoOrVideo(@"C:\pics\b" + extension));
     }
 
     [Theory]

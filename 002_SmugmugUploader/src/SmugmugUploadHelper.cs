@@ -106,8 +106,6 @@ namespace SmugmugUploader
                 
                 //Update Photo stats
                 string photoOrVideo = GetPhotoOrVideo(path);
-                // Extensions that are neither photo nor video are uploaded but never written to
-                // uploadStatus or the counts.
                 if (photoOrVideo.ToUpper() == "PHOTO")
 	            {
                      int dbUpdatedrows = updatePhotoStats(albumName, path, "", GlobalConstFile.Smugmug_User_ID, uploadId, albumId, checksumT, "", 1, "photo");
@@ -167,7 +165,9 @@ namespace SmugmugUploader
                    || result.ToUpper() == ".3GP"
                    || result.ToUpper() == ".MPEG"
                    || result.ToUpper() == ".FLV"
-                   || result.ToUpper() == ".WMV")
+                   || result.ToUpper() == ".WMV"
+                   || result.ToUpper() == ".WAV"
+                   || result.ToUpper() == ".MKV")
                 {
                     returnString = "video";
                     return returnString;
