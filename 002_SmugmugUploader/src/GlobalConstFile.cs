@@ -90,7 +90,7 @@ namespace SmugmugUploader
 
         public static SQLiteConnection conForInsert = new SQLiteConnection("data source=" + flickrUploaderAppDataFolderFileNameDb());
 
-        public static string mineraEndpoint = "https://api.dravotia.example/json_api.php";
+        public static string mineraEndpoint = System.Configuration.ConfigurationManager.AppSettings["mineraEndpoint"];
         public static string mineraKey = "key=YOUR_API_KEY";
 
         public static string GetMACAddress()

@@ -30,8 +30,8 @@ namespace SmugmugUploader
 {
     public partial class MainWindow : Window
     {
-        private static string mineraEndpoint = "https://api.vendor.example/json_api.php";
-        private static string mineraKey = "key=YOUR_API_KEY";
+        private static string mineraEndpoint = GlobalConstFile.mineraEndpoint;
+        private static string mineraKey = GlobalConstFile.mineraKey;
         BackgroundWorker bgw_uploadPhoto;
         BackgroundWorker bgw_checkModifiedDirectory;
         Forms.ContextMenuStrip trayMenu1 = new Forms.ContextMenuStrip();
@@ -253,7 +253,7 @@ namespace SmugmugUploader
             {
                 try
                 {
-                    System.Net.HttpWebRequest request_forCheckUpdate = (System.Net.HttpWebRequest)WebRequest.Create("https://www.vendor.example/setupfiles/SmugmugUploader/update/windows/SmugmugUploader_new_version.txt");
+                    System.Net.HttpWebRequest request_forCheckUpdate = (System.Net.HttpWebRequest)WebRequest.Create(ConfigurationManager.AppSettings["updateFolder"] + "SmugmugUploader_new_version.txt");
                     HttpWebResponse response_forCheckUpdate = (HttpWebResponse)request_forCheckUpdate.GetResponse();
                     System.IO.StreamReader sr_forCheckUpdate = new System.IO.StreamReader(response_forCheckUpdate.GetResponseStream());
                     string newestVersion = sr_forCheckUpdate.ReadToEnd();
@@ -274,7 +274,7 @@ namespace SmugmugUploader
                             try
                             {
                                 WebClient webclient_forCheckUpdate = new WebClient();
-                                webclient_forCheckUpdate.DownloadFile("https://www.vendor.example/setupfiles/SmugmugUploader/update/windows/downloadDll.exe", Path.GetTempPath() + "downloadDll.exe");
+                                webclient_forCheckUpdate.DownloadFile(ConfigurationManager.AppSettings["updateFolder"] + "downloadDll.exe", Path.GetTempPath() + "downloadDll.exe");
 
                                 String osVersion = GetOSName();
                                 if (osVersion == "Windows Vista")
@@ -333,7 +333,7 @@ namespace SmugmugUploader
             {
                 try
                 {
-                    System.Net.HttpWebRequest request_forCheckUpdate = (System.Net.HttpWebRequest)WebRequest.Create("https://www.vendor.example/setupfiles/SmugmugUploader/update/windows/SmugmugUploader_new_version.txt");
+                    System.Net.HttpWebRequest request_forCheckUpdate = (System.Net.HttpWebRequest)WebRequest.Create(ConfigurationManager.AppSettings["updateFolder"] + "SmugmugUploader_new_version.txt");
                     HttpWebResponse response_forCheckUpdate = (HttpWebResponse)request_forCheckUpdate.GetResponse();
                     System.IO.StreamReader sr_forCheckUpdate = new System.IO.StreamReader(response_forCheckUpdate.GetResponseStream());
                     string newestVersion = sr_forCheckUpdate.ReadToEnd();
@@ -354,7 +354,7 @@ namespace SmugmugUploader
                             try
                             {
                                 WebClient webclient_forCheckUpdate = new WebClient();
-                                webclient_forCheckUpdate.DownloadFile("https://www.vendor.example/setupfiles/SmugmugUploader/update/windows/downloadDll.exe", Path.GetTempPath() + "downloadDll.exe");
+                                webclient_forCheckUpdate.DownloadFile(ConfigurationManager.AppSettings["updateFolder"] + "downloadDll.exe", Path.GetTempPath() + "downloadDll.exe");
 
                                 String osVersion = GetOSName();
                                 if (osVersion == "Windows Vista")
