@@ -248,7 +248,7 @@ namespace SmugmugUploader
                     }
                     else
                     {
-                        insertNewUserIntoDB_AccountTable(dtUser.Rows[0]["loginId"].ToString());
+                        insertNewUserIntoDB_AccountTable(email);
                     }
                 }
                 else
