@@ -96,30 +96,32 @@ namespace VendorServer
                 if (op != "select" && table == "services_payments")
                     throw new InvalidOperationException("services_payments is not written here");
 
-                SQLiteCommand command = new SQLiteCommand(con);
-                string filter = where.Count == 0 ? "" : " WHERE " + string.Join(" AND ", where.Properties().Select(pair => "`" + pair.Name + "` = " + Bind(command, pair.Value)));
-                string[] names = data.Properties().Select(pair => pair.Name).ToArray();
-                if (op == "select")
+                using (SQLiteCommand command = new SQLiteCommand(con))
                 {
-                    command.CommandText = "SELECT " + string.Join(", ", names) + " FROM `" + table + "`" + filter;
-                    JArray rows = new JArray();
-                    using (SQLiteDataReader reader = command.ExecuteReader())
-                        while (reader.Read())
-                        {
-                            JObject row = new JObject();
-                            for (int i = 0; i < reader.FieldCount; i++)
-                                row[reader.GetName(i)] = new JValue(reader.GetValue(i));
-                            rows.Add(row);
-                        }
-                    return Answer("success", rows);
+                    string filter = where.Count == 0 ? "" : " WHERE " + string.Join(" AND ", where.Properties().Select(pair => "`" + pair.Name + "` = " + Bind(command, pair.Value)));
+                    string[] names = data.Properties().Select(pair => pair.Name).ToArray();
+                    if (op == "select")
+                    {
+                        command.CommandText = "SELECT " + string.Join(", ", names) + " FROM `" + table + "`" + filter;
+                        JArray rows = new JArray();
+                        using (SQLiteDataReader reader = command.ExecuteReader())
+                            while (reader.Read())
+                            {
+                                JObject row = new JObject();
+                                for (int i = 0; i < reader.FieldCount; i++)
+                                    row[reader.GetName(i)] = new JValue(reader.GetValue(i));
+                                rows.Add(row);
+                            }
+                        return Answer("success", rows);
+                    }
+                    if (op == "register" || op == "insert")
+                        command.CommandText = "INSERT INTO `" + table + "` (`" + string.Join("`, `", names) + "`) VALUES (" + string.Join(", ", data.Properties().Select(pair => Bind(command, pair.Value))) + ")";
+                    else if (op == "update")
+                        command.CommandText = "UPDATE `" + table + "` SET " + string.Join(", ", data.Properties().Select(pair => "`" + pair.Name + "` = " + Bind(command, pair.Value))) + filter;
+                    else
+                        throw new InvalidOperationException("unknown op " + op);
+                    return Answer("success", command.ExecuteNonQuery());
                 }
-                if (op == "register" || op == "insert")
-                    command.CommandText = "INSERT INTO `" + table + "` (`" + string.Join("`, `", names) + "`) VALUES (" + string.Join(", ", data.Properties().Select(pair => Bind(command, pair.Value))) + ")";
-                else if (op == "update")
-                    command.CommandText = "UPDATE `" + table + "` SET " + string.Join(", ", data.Properties().Select(pair => "`" + pair.Name + "` = " + Bind(command, pair.Value))) + filter;
-                else
-                    throw new InvalidOperationException("unknown op " + op);
-                return Answer("success", command.ExecuteNonQuery());
             }
             catch (Exception ex)
             {
