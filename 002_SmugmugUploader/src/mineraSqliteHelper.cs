@@ -80,14 +80,17 @@ namespace SmugmugUploader
                 DataSet ds = new DataSet();
                 try
                 {
-                    SQLiteConnection conReader = new SQLiteConnection(GlobalConstFile.conForInsert);
-                    if (conReader.State == ConnectionState.Closed) conReader.Open();
-                    SQLiteDataAdapter adpt = new SQLiteDataAdapter(query, conReader);
-                    adpt.Fill(ds);
+                    using (SQLiteConnection conReader = new SQLiteConnection(GlobalConstFile.conForInsert))
+                    {
+                        if (conReader.State == ConnectionState.Closed) conReader.Open();
+                        using (SQLiteDataAdapter adpt = new SQLiteDataAdapter(query, conReader))
+                            adpt.Fill(ds);
+                    }
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.ToString());
+                    throw;
                 }
                 return ds.Tables[0];
             }
