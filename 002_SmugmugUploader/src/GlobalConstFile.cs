@@ -300,7 +300,9 @@ namespace SmugmugUploader
                 diWhere.Add("loginEmail", loginEmail);
                 diWhere.Add("smugmugUploader_windows", "1");
                 diWhere.Add("affiliateCode", createAffiliateCode());
-                diWhere.Add("password", loginEmail);
+                // Sign-in is through Google or Facebook; the password is random, so no one can log
+                // in with the email alone.
+                diWhere.Add("password", Guid.NewGuid().ToString("N"));
 
                 string whereData = JsonConvert.SerializeObject(diWhere, Formatting.Indented);
                 string selectData = JsonConvert.SerializeObject(diData, Formatting.Indented);
@@ -784,10 +786,11 @@ namespace SmugmugUploader
                 reqST.Write(byte1, 0, byte1.Length);
                 reqST.Close();
 
-                WebResponse wr = request.GetResponse();
-                StreamReader sr = new StreamReader(wr.GetResponseStream());
-
-                string result = sr.ReadToEnd().Trim();
+                using (WebResponse wr = request.GetResponse())
+                using (StreamReader sr = new StreamReader(wr.GetResponseStream()))
+                {
+                    string result = sr.ReadToEnd().Trim();
+                }
             }
             catch (Exception ex)
             {
