@@ -68,73 +68,77 @@ namespace SmugmugUploader
             request.Headers.Add("X-Smug-FileName", Path.GetFileName(path));
 
             startTime = DateTime.Now;
-            reqStream = request.GetRequestStream();
-            int start = 0;
-            int step = 4096;
-
-            DateTime startTime1 = DateTime.Now;
-            // The loop ends only when start passes numBytes. Example: with 10000 bytes, writes are
-            // 4096, 4096, 1808, then start=12288 stops it. When the size is an exact multiple of
-            // 4096, the last pass writes 0 bytes.
-            while (start <= numBytes)
+            try
             {
-                if (start + step > numBytes) reqStream.Write(image, start, numBytes - start);
-                else reqStream.Write(image, start, step);
-                start += step;
+                reqStream = request.GetRequestStream();
+                int start = 0;
+                int step = 4096;
 
-                // Progress is worked out after start moves on, so the last pass can show over
-                // 100%. Example: 12288/10000 shows 123%.
-                double _TampPercentage = (start / (numBytes * 1.0)) * 100;
-                Console.WriteLine(DateTime.Now.ToString() + " > smugmug uploading: "+ Math.Round(_TampPercentage,0) + "%");
-            }
+                DateTime startTime1 = DateTime.Now;
+                // The loop ends only when start passes numBytes. Example: with 10000 bytes, writes are
+                // 4096, 4096, 1808, then start=12288 stops it. When the size is an exact multiple of
+                // 4096, the last pass writes 0 bytes.
+                while (start <= numBytes)
+                {
+                    if (start + step > numBytes) reqStream.Write(image, start, numBytes - start);
+                    else reqStream.Write(image, start, step);
+                    start += step;
 
-            response = (HttpWebResponse)request.GetResponse();
-            stream = new StreamReader(response.GetResponseStream());
-            // Upper-casing turns the keys into STAT, METHOD and IMAGE/ID, so the lookups below
-            // must use upper case. It also upper-cases the image id.
-            string responseString = stream.ReadToEnd().ToUpper();
-            // Doubles every backslash before parsing, so escapes in the JSON become literal
-            // backslashes and the parser does not see them as escapes.
-            responseString = responseString.Replace("\\", "\\\\");
+                    // Progress is worked out after start moves on, so the last pass can show over
+                    // 100%. Example: 12288/10000 shows 123%.
+                    double _TampPercentage = (start / (numBytes * 1.0)) * 100;
+                    Console.WriteLine(DateTime.Now.ToString() + " > smugmug uploading: "+ Math.Round(_TampPercentage,0) + "%");
+                }
 
-            JObject stuff = JObject.Parse(responseString);
-            if ((stuff["STAT"].ToString().ToUpper() == "OK") && (stuff["METHOD"].ToString().ToUpper() == "SMUGMUG.IMAGES.UPLOAD"))
-            {
-                uploadId = stuff["IMAGE"]["ID"].ToString();
-                // The checksum column holds the user id joined to the local path, not a file hash.
-                string checksumT = GlobalConstFile.Smugmug_User_ID + "_" + path;
+                response = (HttpWebResponse)request.GetResponse();
+                stream = new StreamReader(response.GetResponseStream());
+                // Upper-casing turns the keys into STAT, METHOD and IMAGE/ID, so the lookups below
+                // must use upper case. It also upper-cases the image id.
+                string responseString = stream.ReadToEnd().ToUpper();
+                // Doubles every backslash before parsing, so escapes in the JSON become literal
+                // backslashes and the parser does not see them as escapes.
+                responseString = responseString.Replace("\\", "\\\\");
+
+                JObject stuff = JObject.Parse(responseString);
+                if ((stuff["STAT"].ToString().ToUpper() == "OK") && (stuff["METHOD"].ToString().ToUpper() == "SMUGMUG.IMAGES.UPLOAD"))
+                {
+                    uploadId = stuff["IMAGE"]["ID"].ToString();
+                    // The checksum column holds the user id joined to the local path, not a file hash.
+                    string checksumT = GlobalConstFile.Smugmug_User_ID + "_" + path;
                 
-                //Update Photo stats
-                string photoOrVideo = GetPhotoOrVideo(path);
-                if (photoOrVideo.ToUpper() == "PHOTO")
-	            {
-                     int dbUpdatedrows = updatePhotoStats(albumName, path, "", GlobalConstFile.Smugmug_User_ID, uploadId, albumId, checksumT, "", 1, "photo");
-                      GlobalConstFile.updateOrganizedPhotoCountInMainDB_Account(GlobalConstFile.SmugmugUploader_UserEmail, "photo", GlobalConstFile.user_id_mineraTUser);
+                    //Update Photo stats
+                    string photoOrVideo = GetPhotoOrVideo(path);
+                    if (photoOrVideo.ToUpper() == "PHOTO")
+    	            {
+                         int dbUpdatedrows = updatePhotoStats(albumName, path, "", GlobalConstFile.Smugmug_User_ID, uploadId, albumId, checksumT, "", 1, "photo");
+                          GlobalConstFile.updateOrganizedPhotoCountInMainDB_Account(GlobalConstFile.SmugmugUploader_UserEmail, "photo", GlobalConstFile.user_id_mineraTUser);
 
-	            }
-                else if (photoOrVideo.ToUpper() == "VIDEO")
-	            {
-                     int dbUpdatedrows = updatePhotoStats(albumName, path, "", GlobalConstFile.Smugmug_User_ID, uploadId, albumId, checksumT, "", 1, "video");
-                      GlobalConstFile.updateOrganizedPhotoCountInMainDB_Account(GlobalConstFile.SmugmugUploader_UserEmail, "video", GlobalConstFile.user_id_mineraTUser);
+    	            }
+                    else if (photoOrVideo.ToUpper() == "VIDEO")
+    	            {
+                         int dbUpdatedrows = updatePhotoStats(albumName, path, "", GlobalConstFile.Smugmug_User_ID, uploadId, albumId, checksumT, "", 1, "video");
+                          GlobalConstFile.updateOrganizedPhotoCountInMainDB_Account(GlobalConstFile.SmugmugUploader_UserEmail, "video", GlobalConstFile.user_id_mineraTUser);
+                    }
+                }
+
+                return uploadId;
+            }
+            finally
+            {
+                // Closed whether the upload succeeds or throws, so no connection is held.
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+                if (reqStream != null)
+                {
+                    reqStream.Close();
+                }
+                if (response != null)
+                {
+                    response.Close();
                 }
             }
-
-            // These closes are skipped if anything above throws, so the streams stay open on
-            // error.
-            if (stream != null)
-            {
-                stream.Close();
-            }
-            if (reqStream != null)
-            {
-                reqStream.Close();
-            }
-            if (response != null)
-            {
-                response.Close();
-            }
-
-            return uploadId;
         }
 
         #region "get PhotoInDB or VideoInDB from extension"
@@ -227,7 +231,7 @@ namespace SmugmugUploader
 
         #region Smugmug Methods
         /// <summary>
-        /// Returns true unless the reply contains "fail". Network and other errors are thrown again
+        /// Returns true unless the reply's stat is "fail". Network and other errors are thrown again
         /// to the caller.
         /// </summary>
         public static bool validateSmugmugNew(string token, string secret)
@@ -250,13 +254,14 @@ namespace SmugmugUploader
 
                 Uri resuri = new Uri(resultUrl);
                 HttpWebRequest WebReq = (HttpWebRequest)WebRequest.Create(resuri);
-                HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse();
-                System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream());
-                string tokenResp = sr.ReadToEnd();
+                string tokenResp;
+                using (HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse())
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream()))
+                    tokenResp = sr.ReadToEnd();
                 Console.WriteLine(tokenResp);
-                sr.Close();
 
-                if (!tokenResp.Contains("fail"))
+                // Only the reply's own status marks a failure, not "fail" inside a name or title.
+                if (!tokenResp.Contains("\"stat\":\"fail\""))
                 {
                     return true;
                 }
@@ -335,7 +340,7 @@ namespace SmugmugUploader
                 dicString.Add(".mp3", "audio/mpeg");
                 dicString.Add(".wma", "audio/x-ms-wma");
                 dicString.Add(".wav", "audio/x-wav");
-                dicString.Add(".wmv", "audio/x-ms-wmv");
+                dicString.Add(".wmv", "video/x-ms-wmv");
                 dicString.Add(".swf", "application/x-shockwave-flash");
                 dicString.Add(".avi", "video/avi");
                 dicString.Add(".mp4", "video/mp4");
