@@ -71,10 +71,10 @@ namespace SmugmugUploader
 
                     var myUri = new Uri(resultUrl);
                     HttpWebRequest WebReq = (HttpWebRequest)WebRequest.Create(myUri);
-                    HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse();
-                    System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream());
-                    string tokenResp = sr.ReadToEnd();
-                    sr.Close();
+                    string tokenResp;
+                    using (HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse())
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream()))
+                        tokenResp = sr.ReadToEnd();
                     // Parsing is by position, so the reply must start with
                     // "oauth_token=...&oauth_token_secret=..." in that order. If either key is
                     // missing, nothing is navigated and the window stays blank.
@@ -102,7 +102,9 @@ namespace SmugmugUploader
                 }
                 catch (Exception ex1)
                 {
-
+                    // Offline or the keys were refused: without a request token there is no
+                    // sign-in page to show.
+                    MessageBox.Show("Could not reach Smugmug. Please check your internet connection and try again.", "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
             }
             catch (Exception ex)
@@ -149,10 +151,10 @@ namespace SmugmugUploader
 
                     Uri resuri = new Uri(resultUrl);
                     HttpWebRequest WebReq = (HttpWebRequest)WebRequest.Create(resuri);
-                    HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse();
-                    System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream());
-                    string tokenResp = sr.ReadToEnd();
-                    sr.Close();
+                    string tokenResp;
+                    using (HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse())
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream()))
+                        tokenResp = sr.ReadToEnd();
 
                     // On success the request token is replaced in place by the access token. If
                     // the reply lacks the keys, the old request token stays and the check below is
@@ -176,14 +178,13 @@ namespace SmugmugUploader
 
                     resuri = new Uri(resultUrl);
                     WebReq = (HttpWebRequest)WebRequest.Create(resuri);
-                    resp = (HttpWebResponse)WebReq.GetResponse();
-                    sr = new System.IO.StreamReader(resp.GetResponseStream());
-                    tokenResp = sr.ReadToEnd();
-                    sr.Close();
+                    using (HttpWebResponse resp = (HttpWebResponse)WebReq.GetResponse())
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream()))
+                        tokenResp = sr.ReadToEnd();
 
-                    // Any "fail" substring in the XML reply is taken as an invalid token, and no
-                    // user is read.
-                    if (!tokenResp.Contains("fail"))
+                    // A reply whose stat is "fail" means an invalid token, and no user is read; a
+                    // "fail" inside the user's name does not count.
+                    if (!tokenResp.Contains("stat=\"fail\""))
                     {
 
                         XmlDocument doc = new XmlDocument();
@@ -193,7 +194,7 @@ namespace SmugmugUploader
                         JObject stuff = JObject.Parse(resp2);
                         // Expects rsp/Auth/User with id and Name attributes; JSON conversion of
                         // XML prefixes attributes with "@". A missing node throws into the outer
-                        // catch and the window stays open.
+                        // catch, which says so and closes the window.
                         string[] arr = new string[] { stuff["rsp"]["Auth"]["User"]["@id"].ToString(), stuff["rsp"]["Auth"]["User"]["@Name"].ToString() };
 
                         GlobalConstFile.Smugmug_User_ID = arr[0].ToString();
@@ -226,10 +227,6 @@ namespace SmugmugUploader
                         {
                             MessageBox.Show("Account already added.", "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         }
-                        // This Close and the one below both run on success. A second Close on a
-                        // closed window may throw, which the outer catch hides.
-                        this.Close();
-
                     }
                     else
                     {
@@ -241,7 +238,16 @@ namespace SmugmugUploader
                 }
 
             }
-            catch (Exception ex){  }
+            catch (Exception ex)
+            {
+                // The exchange failed or the reply was not as expected, so the account is not
+                // saved: say so and close, rather than leave the window open.
+                if (authenticated)
+                {
+                    MessageBox.Show("Your Smugmug account could not be connected. Please try again.", "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    this.Close();
+                }
+            }
         }
         #endregion
     }
