@@ -50,7 +50,6 @@ namespace SmugmugUploader
                 bgw_OnAppStart = new BackgroundWorker();
                 bgw_OnAppStart.DoWork += new DoWorkEventHandler(bgw_OnAppStart_DoWork);
                 bgw_OnAppStart.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgw_OnAppStart_RunWorkerCompleted);
-                bgw_OnAppStart.RunWorkerAsync();                
 
                 bgw_forCheckUpdate = new BackgroundWorker();
                 bgw_forCheckUpdate.DoWork += new DoWorkEventHandler(bgw_forCheckUpdate_DoWork);
@@ -67,6 +66,9 @@ namespace SmugmugUploader
                 bgw_updateCountInMain = new BackgroundWorker();
                 bgw_updateCountInMain.DoWork += new DoWorkEventHandler(bgw_updateCountInMain_DoWork);
                 bgw_updateCountInMain.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgw_updateCountInMain_RunWorkerCompleted);
+
+                // Started once the workers that the login check uses exist.
+                bgw_OnAppStart.RunWorkerAsync();
 
                 if (!bgw_putIntoLogEntries.IsBusy)
                     bgw_putIntoLogEntries.RunWorkerAsync(" Smugmug Uploader Luanching ");
@@ -320,6 +322,13 @@ namespace SmugmugUploader
                 }
                 catch (Exception )
                 {
+                    // Offline, or the server's answer is not a version.
+                    if (e.Argument == null)
+                    {
+                        this.Dispatcher.Invoke((Action)(() =>
+                            MessageBox.Show(this, "Sorry, Smugmug Uploader could not check for updates. Please try again later.")
+                         ));
+                    }
                 }
             }
             catch (Exception )
