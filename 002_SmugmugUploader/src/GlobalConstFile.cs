@@ -77,7 +77,8 @@ namespace SmugmugUploader
 
         public static List<string> listOfFilesToUpload = new List<string>();
 
-        public static Dictionary<String, String> dictAlbum_Smugmug = new Dictionary<string, string>();
+        // Read by every folder row's upload thread while one of them adds albums.
+        public static ConcurrentDictionary<String, String> dictAlbum_Smugmug = new ConcurrentDictionary<string, string>();
 
 
         #endregion Declarations

@@ -41,6 +41,8 @@ namespace SmugmugUploader
         BackgroundWorker bgw_forCheckUpdate_auto;
         BackgroundWorker bgw_putIntoLogEntries;
         BackgroundWorker bgw_updateCountInMain;
+        // The watchers of the listed folders, disposed when the list is built again.
+        List<System.IO.FileSystemWatcher> folderWatchers = new List<System.IO.FileSystemWatcher>();
 
         public MainWindow()
         {
@@ -149,7 +151,12 @@ namespace SmugmugUploader
                 DataTable tb_existOrNot = new DataTable();
                 this.Dispatcher.Invoke((Action)(() =>
                 {
+                    foreach (ucAddFolder oldRow in GlobalConstFile.stkpnl_UC_AddNEwFolder.Children)
+                        oldRow.stopWorker();
                     GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Clear();
+                    foreach (System.IO.FileSystemWatcher folderWatcher in folderWatchers)
+                        folderWatcher.Dispose();
+                    folderWatchers.Clear();
                 }));
                 string queryGetAddedFolder = "select folderOrUserName,folderFullPath,isPaused,token,token_secret from folderAndAccountInfo where folderOrAccount='folder' order by id desc";
                 tb_existOrNot = mineraSqliteHelper.readerQuery(queryGetAddedFolder);
@@ -858,6 +865,7 @@ namespace SmugmugUploader
             watcher.NotifyFilter = System.IO.NotifyFilters.LastAccess | System.IO.NotifyFilters.LastWrite | System.IO.NotifyFilters.FileName | System.IO.NotifyFilters.DirectoryName;
             watcher.Created += new FileSystemEventHandler(OnChanged);
             watcher.EnableRaisingEvents = true;
+            folderWatchers.Add(watcher);
 
             for (int i = 0; i < dirs.Length; i++)
             {
@@ -868,6 +876,7 @@ namespace SmugmugUploader
                     watcher_inner.NotifyFilter = System.IO.NotifyFilters.LastAccess | System.IO.NotifyFilters.LastWrite | System.IO.NotifyFilters.FileName | System.IO.NotifyFilters.DirectoryName;
                     watcher_inner.Created += new FileSystemEventHandler(OnChanged);
                     watcher_inner.EnableRaisingEvents = true;
+                    folderWatchers.Add(watcher_inner);
                 }
                 catch (Exception )
                 {

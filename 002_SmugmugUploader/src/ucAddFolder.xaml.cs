@@ -63,6 +63,7 @@ namespace SmugmugUploader
         /// the file in flight has finished.
         /// </summary>
         readonly ManualResetEvent _busy = new ManualResetEvent(false);
+        volatile bool rowRemoved = false;
         string smg_token = "";
         string smg_token_secret = "";
 
@@ -214,15 +215,18 @@ namespace SmugmugUploader
         }
 
         /// <summary>
-        /// Decides whether to run another pass. Nothing happens when the uploaded photo count
-        /// equals the scanned photo total, when the folder is paused, when the user was already
-        /// informed, or when performQuotaFunc returns true. Otherwise the bar animates and the scan
+        /// Decides whether to run another pass. Nothing happens when the row was dropped from the
+        /// list, when the uploaded photo count at the pass's end equals the scanned photo total,
+        /// when the folder is paused, when the user was already informed, or when
+        /// performQuotaFunc returns true. Otherwise the bar animates and the scan
         /// restarts, which starts a new upload pass. Videos are not part of this test. Example: 10
         /// photos scanned but only 7 counted as uploaded gives a second pass, in which files
         /// already in uploadStatus are skipped.
         /// </summary>
         private void bgw_UploadToSmugmugEachFolder_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (rowRemoved)
+                return;
             if (uploadedPhCount == photoCount_full)
             {
             }
@@ -343,6 +347,8 @@ namespace SmugmugUploader
 
                 int photoFiles = 0;
                 int videoFiles = 0;
+                // Each scan lists the folder afresh, so a file is queued once per pass.
+                collection_of_files.Clear();
 
                 if (listOfSubFolders.Count > 0)
                 {
@@ -458,6 +464,16 @@ namespace SmugmugUploader
             }
         }
 
+        /// <summary>
+        /// Called when the main window drops this row from its list: a pass that is running or
+        /// held by the gate ends at its next file, and no further pass starts.
+        /// </summary>
+        public void stopWorker()
+        {
+            rowRemoved = true;
+            startWorker();
+        }
+
         private void pauseWorker()
         {
             // Sets GlobalConstFile.ShouldEnable and then closes the gate; the loop stops at its
@@ -476,9 +492,8 @@ namespace SmugmugUploader
 
         /// <summary>
         /// Reads isPaused for this folder. Only a value whose text is FALSE, in any case, counts as
-        /// running, and any other value counts as paused. A missing row gives a null result whose
-        /// ToString throws, and the catch then returns false, so an unknown folder counts as not
-        /// paused.
+        /// running, and any other value counts as paused. A missing row, as for a removed folder,
+        /// also counts as paused, so no further pass starts for it; a failed query returns false.
         /// </summary>
         public bool checkFolderIsPused(string folderName, string folderFulPath)
         {
@@ -487,7 +502,7 @@ namespace SmugmugUploader
                 string qroupForFlickr = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
                 Object resultObj = mineraSqliteHelper.scalarQuery(qroupForFlickr);
 
-                if (resultObj.ToString().ToUpper() == "FALSE")
+                if (resultObj != null && resultObj.ToString().ToUpper() == "FALSE")
                 {
                     return false;
                 }
@@ -653,7 +668,7 @@ namespace SmugmugUploader
             try
             {
                 // The account's close icon is disabled for the whole pass and is enabled again
-                // only when the loop runs to its end; the early returns do not enable it.
+                // when the pass ends, however it ends.
                 mainFrm.DisableCrossIconOfAccount();
 
                 // The argument is the scan's "photos,videos" string: "12,3" sets
@@ -729,8 +744,10 @@ namespace SmugmugUploader
                     // Loads the account's album titles and ids first, so files whose album already
                     // exists go straight into it.
                     loadSmugmugAlbum(); 
-                    // Every scanned file is queued again on each pass; files already recorded in
-                    // uploadStatus are filtered out inside the loop, not here.
+                    // Every scanned file is queued again on each pass, in place of what an earlier
+                    // pass left; files already recorded in uploadStatus are filtered out inside the
+                    // loop, not here.
+                    lock (this) liFilesPhotoTemp.Clear();
                     foreach (filesToUpload thisFile in collection_of_files)
                         liFilesPhotoTemp.Add(thisFile);
 
@@ -751,6 +768,9 @@ namespace SmugmugUploader
 
                                 string uplodeIdOrNot = "";
                                 filesToUpload fileTou = getFileToUpload();
+                                // The row has left the folder list, removed or built again: its
+                                // pass ends here, and the new row takes over.
+                                if (rowRemoved) break;
                                 if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileTou.file_name))
                                 {
                                     // A file is skipped when uploadStatus has any row for its path
@@ -834,8 +854,9 @@ namespace SmugmugUploader
                                 }
                             }
 
-                            // Reached only once the queue is empty: the bar is filled, the close
-                            // icon is enabled again, and the totals are refreshed on this thread.
+                            // Reached once the queue is empty or the row has left the list: the
+                            // bar is filled, the close icon is enabled again, and the totals are
+                            // refreshed on this thread.
                             GlobalConstFile.ShouldEnable = true;
                             setTickToGreen();
 
@@ -856,6 +877,9 @@ namespace SmugmugUploader
                                     int totalUploadedPh = Convert.ToInt32(uploadedPh);
 
                                     int totalUploadedVd = Convert.ToInt32(uploadedVd);
+                                    // The completed handler compares these, not the counts at the start.
+                                    uploadedPhCount = totalUploadedPh;
+                                    uploadedVdCount = totalUploadedVd;
 
                                     lbl_showCountStatus.Content = totalUploadedPh + "/" + photoCount_full + " photos & " + totalUploadedVd + "/" + videoCount_full + " videos uploaded";
                                 }));
@@ -879,6 +903,13 @@ namespace SmugmugUploader
             }
             catch (Exception ex)
             {
+                // A failed pass stops the bar; the completed handler decides whether to try again.
+                setTickToGreen();
+            }
+            finally
+            {
+                GlobalConstFile.ShouldEnable = true;
+                mainFrm.EnableCrossIconOfAccount();
             }
         }
         //get photo count
@@ -989,11 +1020,11 @@ namespace SmugmugUploader
                     // The response body is read but not examined; success is judged only by
                     // whether the reloaded album map then holds the title. Any exception,
                     // including an HTTP error status, is swallowed.
-                    HttpWebResponse WebResp = (HttpWebResponse)WebReq.GetResponse();
-
-                    StreamReader Reader = new StreamReader(WebResp.GetResponseStream());
-                    string Out = Reader.ReadToEnd();
-                    Reader.Close();
+                    using (HttpWebResponse WebResp = (HttpWebResponse)WebReq.GetResponse())
+                    using (StreamReader Reader = new StreamReader(WebResp.GetResponseStream()))
+                    {
+                        string Out = Reader.ReadToEnd();
+                    }
 
                     loadSmugmugAlbum();
                 }
@@ -1046,11 +1077,10 @@ namespace SmugmugUploader
 
                     HttpWebRequest WebReq = (HttpWebRequest)WebRequest.Create(final_url);
 
-                    HttpWebResponse WebResp = (HttpWebResponse)WebReq.GetResponse();
-
-                    StreamReader Reader = new StreamReader(WebResp.GetResponseStream());
-                    string Out = Reader.ReadToEnd();
-                    Reader.Close();
+                    string Out;
+                    using (HttpWebResponse WebResp = (HttpWebResponse)WebReq.GetResponse())
+                    using (StreamReader Reader = new StreamReader(WebResp.GetResponseStream()))
+                        Out = Reader.ReadToEnd();
 
                     var parsedResult = Newtonsoft.Json.Linq.JObject.Parse(Out);
 
@@ -1062,12 +1092,13 @@ namespace SmugmugUploader
                             {
 
                                 // The additions run on the UI thread through Invoke, so this
-                                // method's writes to the shared map all happen on one thread.
+                                // method's writes to the shared map all happen on one thread;
+                                // the map is a concurrent one, since upload threads read it.
                                 this.Dispatcher.Invoke(new Action(delegate()
                                 {
                                     if (!GlobalConstFile.dictAlbum_Smugmug.ContainsKey(albumInfo["Title"].ToString()))
                                     {
-                                        GlobalConstFile.dictAlbum_Smugmug.Add(albumInfo["Title"].ToString(), albumInfo["id"].ToString());
+                                        GlobalConstFile.dictAlbum_Smugmug.TryAdd(albumInfo["Title"].ToString(), albumInfo["id"].ToString());
                                     }
                                 }));
                             }
