@@ -118,6 +118,15 @@ namespace SmugmugUploader
         {
             try
             {
+                // A failed or cancelled download leaves no whole package to open.
+                if (e.Error != null || e.Cancelled)
+                {
+                    InvokeOnMainThread(delegate
+                        {
+                            NSAlert.WithMessage("Sorry, Smugmug Uploader could not be updated. Please contact us at team@updates.example for help.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                        });
+                    return;
+                }
                 InvokeOnMainThread(delegate
                     {
 
@@ -225,17 +234,15 @@ namespace SmugmugUploader
             try
             {
 
-                var myWebRequest = (HttpWebRequest)WebRequest.Create("http://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader_new_version.txt");
+                var myWebRequest = (HttpWebRequest)WebRequest.Create("https://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader_new_version.txt");
 
-                HttpWebResponse myWebResponse = (HttpWebResponse)myWebRequest.GetResponse();
-
-                var receiveStream = new StreamReader(myWebResponse.GetResponseStream());
-                string str = receiveStream.ReadToEnd();
+                string str;
+                using (HttpWebResponse myWebResponse = (HttpWebResponse)myWebRequest.GetResponse())
+                using (var receiveStream = new StreamReader(myWebResponse.GetResponseStream()))
+                    str = receiveStream.ReadToEnd();
 
                 string updateVersionAct = str;
                 str = str.Replace(".", "");
-
-                receiveStream.Close();
 
                 string strversion = "";
                 strversion = GlobalConstFile.versionno;
@@ -278,11 +285,14 @@ namespace SmugmugUploader
 
                             client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(client_DownloadFileCompleted);
                             client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
-                            client.DownloadFileAsync(new System.Uri("http://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader.pkg"), System.IO.Path.GetTempPath() + "SmugmugUploader.pkg");
+                            client.DownloadFileAsync(new System.Uri("https://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader.pkg"), System.IO.Path.GetTempPath() + "SmugmugUploader.pkg");
                         }
                         catch (Exception ex)
                         {
-                            NSAlert.WithMessage("Sorry, Smugmug Uploader could not be updated. Please contact us at team@updates.example for help.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                            InvokeOnMainThread(delegate
+                                {
+                                    NSAlert.WithMessage("Sorry, Smugmug Uploader could not be updated. Please contact us at team@updates.example for help.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                                });
                         }
                     }
 
@@ -307,17 +317,15 @@ namespace SmugmugUploader
             try
             {
 
-                var myWebRequest = (HttpWebRequest)WebRequest.Create("http://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader_new_version.txt");
+                var myWebRequest = (HttpWebRequest)WebRequest.Create("https://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader_new_version.txt");
 
-                HttpWebResponse myWebResponse = (HttpWebResponse)myWebRequest.GetResponse();
-
-                var receiveStream = new StreamReader(myWebResponse.GetResponseStream());
-                string str = receiveStream.ReadToEnd();
+                string str;
+                using (HttpWebResponse myWebResponse = (HttpWebResponse)myWebRequest.GetResponse())
+                using (var receiveStream = new StreamReader(myWebResponse.GetResponseStream()))
+                    str = receiveStream.ReadToEnd();
 
                 string updateVersionAct = str;
                 str = str.Replace(".", "");
-
-                receiveStream.Close();
 
                 string strversion = "";
                 strversion = GlobalConstFile.versionno;
@@ -360,11 +368,14 @@ namespace SmugmugUploader
 
                             client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(client_DownloadFileCompleted);
                             client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
-                            client.DownloadFileAsync(new System.Uri("http://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader.pkg"), System.IO.Path.GetTempPath() + "SmugmugUploader.pkg");
+                            client.DownloadFileAsync(new System.Uri("https://www.updates.example/setupfiles/SmugmugUploader/update/mac/SmugmugUploader.pkg"), System.IO.Path.GetTempPath() + "SmugmugUploader.pkg");
                         }
                         catch (Exception ex)
                         {
-                            NSAlert.WithMessage("Sorry, Smugmug Uploader could not be updated. Please contact us at team@updates.example for help.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                            InvokeOnMainThread(delegate
+                                {
+                                    NSAlert.WithMessage("Sorry, Smugmug Uploader could not be updated. Please contact us at team@updates.example for help.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                                });
                         }
                     }
 
@@ -384,6 +395,14 @@ namespace SmugmugUploader
             }
             catch (Exception ex)
             {
+                // Offline, or the server's answer is not a version.
+                if (e.Argument == null)
+                {
+                    InvokeOnMainThread(delegate
+                    {
+                        NSAlert.WithMessage("Sorry, Smugmug Uploader could not check for updates. Please try again later.", "OK", string.Empty, string.Empty, string.Empty).RunModal();
+                    });
+                }
             }
         }
 
