@@ -35,6 +35,7 @@ namespace SmugmugUploader
 		Dictionary<string, List<string>> dictAlbumAndFilePath_Loc = new Dictionary<string, List<string>>();
 		double progressValue = 0;
 		readonly ManualResetEvent _busy = new ManualResetEvent(false);
+		volatile bool rowRemoved = false;
 		bool isNewFolder;
 		public List<filesToUpload> liFilesPhotoTemp = new List<filesToUpload>();
 		List<filesToUpload> collection_of_files = new List<filesToUpload>();
@@ -143,6 +144,9 @@ namespace SmugmugUploader
 
 		void bgw_UploadToSmugmugEachFolder_RunWorkerCompleted (object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (rowRemoved) {
+				return;
+			}
 			if (uploadedPhCount != photoCount_full) {
 				if (!checkFolderIsPused (EscapeSqlText (selectedFolderName_), EscapeSqlText (fullFolderPathToShow))) {
 					if (!GlobalConstFile.informedUser) {
@@ -275,6 +279,9 @@ namespace SmugmugUploader
 					bgw_putIntoLogEntries.RunWorkerAsync (" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " Under upload Do_work photo video count for upload is > " + e.Argument.ToString () + " " + DateTime.Now);
 				}
 				loadSmugmugAlbum ();
+				lock (this) {
+					liFilesPhotoTemp.Clear ();
+				}
 				foreach (var fileToAlbum in collection_of_files) {
 					liFilesPhotoTemp.Add (fileToAlbum);
 				}
@@ -289,6 +296,10 @@ namespace SmugmugUploader
 							string photoId = string.Empty;
 							
 							filesToUpload fileToAlbum = getFileToUpload ();
+							// The row has left the folder list, removed or built again: its pass ends here.
+							if (rowRemoved) {
+								break;
+							}
 							if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey (fileToAlbum.file_name)) {
 								if (!checkPhotoUploadedBefore (fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID)) {
 									
@@ -299,7 +310,9 @@ namespace SmugmugUploader
 											photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.file_name);
 											if (photoId != string.Empty) {
 												this.InvokeOnMainThread (() => {
-													photoVideoAlbumCount.StringValue = getUploadedPhCount ().ToString () + @"/" + photoCount_full + " photos & " + getUploadedVdCount ().ToString () + @"/" + videoCount_full + " videos uploaded";
+													uploadedPhCount = getUploadedPhCount ();
+													uploadedVdCount = getUploadedVdCount ();
+													photoVideoAlbumCount.StringValue = uploadedPhCount.ToString () + @"/" + photoCount_full + " photos & " + uploadedVdCount.ToString () + @"/" + videoCount_full + " videos uploaded";
 													
 													if (photoCount_full > uploadedPhCount || videoCount_full > uploadedVdCount) {
 														if (progressValue >= 100) {
@@ -338,7 +351,9 @@ namespace SmugmugUploader
 												photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.file_name);
 												if (photoId != string.Empty) {
 													this.InvokeOnMainThread (() => {
-														photoVideoAlbumCount.StringValue = getUploadedPhCount ().ToString () + @"/" + photoCount_full + " photos & " + getUploadedVdCount ().ToString () + @"/" + videoCount_full + " videos uploaded";
+														uploadedPhCount = getUploadedPhCount ();
+														uploadedVdCount = getUploadedVdCount ();
+														photoVideoAlbumCount.StringValue = uploadedPhCount.ToString () + @"/" + photoCount_full + " photos & " + uploadedVdCount.ToString () + @"/" + videoCount_full + " videos uploaded";
 														if (photoCount_full > uploadedPhCount || videoCount_full > uploadedVdCount) {
 															if (progressValue >= 100) {
 																progressValue = 0.0;
@@ -384,6 +399,8 @@ namespace SmugmugUploader
 							this.InvokeOnMainThread (() => {
 								int countphotofinal = Convert.ToInt32 (cpfinal);
 								int countvideofinal = Convert.ToInt32 (cvfinal);
+								uploadedPhCount = countphotofinal;
+								uploadedVdCount = countvideofinal;
 								photoVideoAlbumCount.StringValue = countphotofinal + @"/" + photoCount_full + " photos & " + countvideofinal + @"/" + videoCount_full + " videos uploaded";
 								if (photoCount_full > uploadedPhCount || videoCount_full > uploadedVdCount) {
 									if (progressValue >= 100) {
@@ -412,6 +429,9 @@ namespace SmugmugUploader
 				}
 			}
 			} catch (Exception) {
+			} finally {
+				GlobalConstFile.ShouldEnable = true;
+				mainFrm.EnableCrossIconOfAccount ();
 			}
 			
 		}
@@ -487,11 +507,11 @@ namespace SmugmugUploader
 					Uri getUrl = new Uri (finalAllAlbums);
 					HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create (
 	                    getUrl);
-					HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse ();
-	
-					StreamReader sr = new StreamReader (myResponse.GetResponseStream ());
-					string resultsSmugmugAlbum = sr.ReadToEnd ();
-					sr.Close ();
+					string resultsSmugmugAlbum;
+					using (HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse ())
+					using (StreamReader sr = new StreamReader (myResponse.GetResponseStream ())) {
+						resultsSmugmugAlbum = sr.ReadToEnd ();
+					}
 	
 					JObject jsonSmugmugAlbum = JObject.Parse (resultsSmugmugAlbum);
 
@@ -503,7 +523,7 @@ namespace SmugmugUploader
 	
 								this.InvokeOnMainThread (() => {
 									if (!GlobalConstFile.dictAlbum_Smugmug.ContainsKey (albumInfo ["Title"].ToString ())) {
-										GlobalConstFile.dictAlbum_Smugmug.Add (albumInfo ["Title"].ToString (), albumInfo ["id"].ToString ());
+										GlobalConstFile.dictAlbum_Smugmug.TryAdd (albumInfo ["Title"].ToString (), albumInfo ["id"].ToString ());
 									}
 								});
 							} catch (Exception) {
@@ -543,11 +563,11 @@ namespace SmugmugUploader
 					Uri getUrl = new Uri (finalAllAlbums);
 					HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create (
 	                    getUrl);
-					HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse ();
-	
-					StreamReader sr = new StreamReader (myResponse.GetResponseStream ());
-					string resultsSmugmugAlbum = sr.ReadToEnd ();
-					sr.Close ();
+					string resultsSmugmugAlbum;
+					using (HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse ())
+					using (StreamReader sr = new StreamReader (myResponse.GetResponseStream ())) {
+						resultsSmugmugAlbum = sr.ReadToEnd ();
+					}
 	
 					loadSmugmugAlbum ();
 				}
@@ -608,6 +628,7 @@ namespace SmugmugUploader
 				folderPath.Add (fullFolderPathToShow);
 				int totalPhCount = 0;
 				int totalVdCount = 0;
+				collection_of_files.Clear ();
 
 				if (folderPath.Count > 0) {
 					for (int i = 0; i < folderPath.Count; i++) {
@@ -700,7 +721,9 @@ namespace SmugmugUploader
 					Console.WriteLine ("photoVideoConcat >" + totalPhCount.ToString () + "," + totalVdCount.ToString ());
 					
 					StartWorker ();
-					bgw_UploadToSmugmugEachFolder.RunWorkerAsync (ConcatphotoVideoCount);
+					if (!bgw_UploadToSmugmugEachFolder.IsBusy) {
+						bgw_UploadToSmugmugEachFolder.RunWorkerAsync (ConcatphotoVideoCount);
+					}
 				}
 			
 			} catch (Exception ex) {
@@ -723,7 +746,7 @@ namespace SmugmugUploader
 			try {
 				string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
 				object res = mineraSqliteHelper.scalarQuery (getIsPause);
-				if (res.ToString ().ToUpper () == "FALSE") {
+				if (res != null && res.ToString ().ToUpper () == "FALSE") {
 					return false;
 				} else {
 					return true;
@@ -763,6 +786,14 @@ namespace SmugmugUploader
 				}
 			}
 
+		}
+
+		// Called when the main window drops this row from its list: a pass that is running or held
+		// by the gate ends at its next file, and no further pass starts.
+		public void StopWorker ()
+		{
+			rowRemoved = true;
+			StartWorker ();
 		}
 
 		void PauseWorker ()

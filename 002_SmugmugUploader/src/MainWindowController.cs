@@ -25,6 +25,10 @@ namespace SmugmugUploader
 		NSView docView;
 		FolderTableViewUIController folderObj;
 		BackgroundWorker bgw_checkModifiedDirectory;
+		// The watchers of the listed folders, disposed when the list is built again.
+		List<FileSystemWatcher> folderWatchers = new List<FileSystemWatcher>();
+		// The listed folder rows, whose uploads stop when the list is built again.
+		List<FolderTableViewUIController> folderRows = new List<FolderTableViewUIController>();
 
 		BackgroundWorker bgw_OnAppStart;
         BackgroundWorker bgw_putIntoLogEntries;
@@ -1176,6 +1180,10 @@ namespace SmugmugUploader
 
 			watcher.Created += new FileSystemEventHandler(OnChanged);
 			watcher.EnableRaisingEvents = true;
+			lock (folderWatchers)
+			{
+				folderWatchers.Add(watcher);
+			}
 		}
 
 		#endregion
@@ -1549,6 +1557,19 @@ namespace SmugmugUploader
 						subView.RemoveFromSuperview();
 
 					}
+					foreach (FolderTableViewUIController folderRow in folderRows)
+					{
+						folderRow.StopWorker();
+					}
+					folderRows.Clear();
+					lock (folderWatchers)
+					{
+						foreach (FileSystemWatcher folderWatcher in folderWatchers)
+						{
+							folderWatcher.Dispose();
+						}
+						folderWatchers.Clear();
+					}
 				}));
 
 				string checkTBexistOrNot_cmdText = "select folderOrUserName,folderFullPath,isPaused,token,token_secret from folderAndAccountInfo where folderOrAccount='folder' order by id desc";
@@ -1599,7 +1620,8 @@ namespace SmugmugUploader
 
 		private void OnChanged(object source, FileSystemEventArgs e)
 		{
-			if (!bgw_checkModifiedDirectory.IsBusy)
+			// The worker is made only after the first folder list and its watchers.
+			if (bgw_checkModifiedDirectory != null && !bgw_checkModifiedDirectory.IsBusy)
 			{
 				bgw_checkModifiedDirectory.RunWorkerAsync();
 
@@ -1613,6 +1635,7 @@ namespace SmugmugUploader
 			{
 
 				folderObj = new FolderTableViewUIController(folderName, this, fulPath, isPausd, IsNwFolder);
+				folderRows.Add(folderObj);
 
 
 				parentScrollView.AddSubview(folderObj.View);
