@@ -168,7 +168,8 @@ namespace SmugmugUploader
 					string email = dict["email"].ToString();
 					if (email != string.Empty)
 					{
-						 
+						// Kept as the Facebook address, which the log lines below and later ones read.
+						GlobalConstFile.FacebookEmail = email;
 						// RunWorkerAsync throws while the worker is busy, which would skip the
 						// callback and the close below, so the log post is dropped instead.
 						if (bgw_putIntoLogEntries.IsBusy != true)

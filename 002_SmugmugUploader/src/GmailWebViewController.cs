@@ -209,9 +209,9 @@ namespace SmugmugUploader
 					JObject _jObject = JObject.Parse(_responseText.ToString());
 
 					string _accessToken = _jObject["access_token"].ToString();
-					// If the response has no refresh_token, the indexer returns null and ToString
-					// throws, so sign-in ends in the catch.
-					string _refreshToken = _jObject["refresh_token"].ToString();
+					// A reply for an account that has consented before has no refresh_token; it is
+					// then null, as it is never used.
+					string _refreshToken = (string)_jObject["refresh_token"];
 
 					using (WebClient wc = new WebClient())
 					{
@@ -225,7 +225,8 @@ namespace SmugmugUploader
 
 						JObject _jUserInfo = JObject.Parse(_userInfo.ToString());
 						string _email = _jUserInfo["email"].ToString();
-						string _userName = _jUserInfo["name"].ToString();
+						// The email scope alone gives no name, which is then worked out below.
+						string _userName = (string)_jUserInfo["name"] ?? String.Empty;
 
 						// Falls back to the part before '@'; for example, 'name@host' gives
 						// 'name'.
@@ -292,7 +293,7 @@ namespace SmugmugUploader
 					JObject _jObject = JObject.Parse(_responseText.ToString());
 
 					string _accessToken = _jObject["access_token"].ToString();
-					string _refreshToken = _jObject["refresh_token"].ToString();
+					string _refreshToken = (string)_jObject["refresh_token"];
 
 					using (WebClient wc = new WebClient())
 					{
@@ -303,7 +304,8 @@ namespace SmugmugUploader
 
 						JObject _jUserInfo = JObject.Parse(_userInfo.ToString());
 						string _email = _jUserInfo["email"].ToString();
-						string _userName = _jUserInfo["name"].ToString();
+						// The email scope alone gives no name, which is then worked out below.
+						string _userName = (string)_jUserInfo["name"] ?? String.Empty;
 
 						if (_userName == String.Empty)
 						{

@@ -132,11 +132,10 @@ namespace SmugmugUploader
                     Uri URI = new Uri(strURI);
 
                     HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URI);
-                    HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse();
-                    StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream());
-
-                    string responseString = myReader.ReadToEnd();
-                    myReader.Close();
+                    string responseString;
+                    using (HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse())
+                    using (StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream()))
+                        responseString = myReader.ReadToEnd();
 
                     if (responseString.Contains("oauth_token=") && responseString.Contains("oauth_token_secret="))
                     {
@@ -162,7 +161,16 @@ namespace SmugmugUploader
                 }
                 catch (Exception)
                 {
-
+                    // Offline or the keys were refused: without a request token there is no
+                    // sign-in page to load.
+                    var alert = new NSAlert
+                    {
+                        AlertStyle = NSAlertStyle.Informational,
+                        InformativeText = "",
+                        MessageText = "Could not reach Smugmug. Please check your internet connection and try again."
+                    };
+                    alert.AddButton("Ok");
+                    alert.RunModal();
                 }
             }
             catch (Exception)
@@ -201,11 +209,10 @@ namespace SmugmugUploader
                     Uri URI = new Uri(strURI);
 
                     HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URI);
-                    HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse();
-                    StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream());
-
-                    string responseString = myReader.ReadToEnd();
-                    myReader.Close();
+                    string responseString;
+                    using (HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse())
+                    using (StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream()))
+                        responseString = myReader.ReadToEnd();
 
                     if (responseString.Contains("oauth_token=") && responseString.Contains("oauth_token_secret="))
                     {
@@ -227,13 +234,12 @@ namespace SmugmugUploader
                     URI = new Uri(strURI);
 
                     webRequest = (HttpWebRequest)WebRequest.Create(URI);
-                    httpWResponse = (HttpWebResponse)webRequest.GetResponse();
-                    myReader = new StreamReader(httpWResponse.GetResponseStream());
+                    using (HttpWebResponse httpWResponse = (HttpWebResponse)webRequest.GetResponse())
+                    using (StreamReader myReader = new StreamReader(httpWResponse.GetResponseStream()))
+                        responseString = myReader.ReadToEnd();
 
-                    responseString = myReader.ReadToEnd();
-                    myReader.Close();
-
-                    if (!responseString.Contains("fail"))
+                    // Only the reply's own status marks a failure, not "fail" inside the user's name.
+                    if (!responseString.Contains("stat=\"fail\""))
                     {
                         XmlDocument xmldoc = new XmlDocument();
                         xmldoc.LoadXml(responseString);
@@ -305,7 +311,20 @@ namespace SmugmugUploader
             }
             catch (Exception)
             {
-
+                // The exchange failed or the reply was not as expected, so the account is not
+                // added: say so and close, rather than leave the window open.
+                if (authenticated)
+                {
+                    var alert = new NSAlert
+                    {
+                        AlertStyle = NSAlertStyle.Informational,
+                        InformativeText = "",
+                        MessageText = "Your Smugmug account could not be connected. Please try again."
+                    };
+                    alert.AddButton("Ok");
+                    alert.RunModal();
+                    this.Close();
+                }
             }
         }
         #endregion
