@@ -5,7 +5,7 @@
 namespace SmugmugUploader {
     public partial class App : System.Windows.Application {
         public App() {
-            mineraSqliteHelper.createDatabaseIfMissing(GlobalConstFile.flickrUploaderAppDataFolderFileNameDb());
+            mineraSqliteHelper.createDatabaseIfMissing(GlobalConstFile.smugmugUploaderAppDataFolderFileNameDb());
         }
     }
 }

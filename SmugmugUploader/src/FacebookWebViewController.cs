@@ -69,7 +69,7 @@ namespace SmugmugUploader
 				// Runs on a worker thread. The caller's message already ends with a timestamp, and
 				// the posting time is appended as well. Any failure is swallowed here, so logging
 				// never disturbs sign-in.
-				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_flickr, upload_url + System.DateTime.Now);	
+				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_smugmug, upload_url + System.DateTime.Now);	
 			} catch (Exception) {
 			}
 		}

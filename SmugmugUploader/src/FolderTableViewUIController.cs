@@ -131,7 +131,7 @@ namespace SmugmugUploader
 		{
 			try {
 				string data = e.Argument.ToString ();
-				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_flickr, (data + DateTime.Now).ToString ());
+				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_smugmug, (data + DateTime.Now).ToString ());
 			} catch (Exception) {
 			}
 		}

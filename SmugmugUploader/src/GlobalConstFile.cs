@@ -36,7 +36,7 @@ namespace SmugmugUploader
 
         public static int countFoldersForScreenShot = 0;
 
-        public static string flickrUploaderAppDataFolderFileNameDb()
+        public static string smugmugUploaderAppDataFolderFileNameDb()
         {
             DirectoryInfo di = new DirectoryInfo(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + @"\Fabrikam Labs\SmugmugUploader");
             string _mineraAppDataFolderFileNameDb = di.FullName + "\\smugmugUploader.sqlite";
@@ -89,7 +89,7 @@ namespace SmugmugUploader
 
         public static StackPanel stkpnl_UC_AddNEwFolder = new StackPanel();
 
-        public static SQLiteConnection conForInsert = new SQLiteConnection("data source=" + flickrUploaderAppDataFolderFileNameDb());
+        public static SQLiteConnection conForInsert = new SQLiteConnection("data source=" + smugmugUploaderAppDataFolderFileNameDb());
 
         public static string mineraEndpoint = System.Configuration.ConfigurationManager.AppSettings["mineraEndpoint"];
         public static string mineraKey = "key=YOUR_API_KEY";
@@ -560,7 +560,7 @@ namespace SmugmugUploader
             }
         }
 
-        public static void updateAccountInfoInMainDB(String loginEmail, String FlickrUserName, String FlickrUserID)
+        public static void updateAccountInfoInMainDB(String loginEmail, String SmugmugUserName, String SmugmugUserID)
         {
             try
             {
@@ -570,8 +570,8 @@ namespace SmugmugUploader
 
                 diWhere.Add("loginEmail", loginEmail);
 
-                diData.Add("smugmug_username_windows", FlickrUserName.ToString());
-                diData.Add("smugmug_id_windows", FlickrUserID.ToString());
+                diData.Add("smugmug_username_windows", SmugmugUserName.ToString());
+                diData.Add("smugmug_id_windows", SmugmugUserID.ToString());
 
 
 
@@ -584,7 +584,7 @@ namespace SmugmugUploader
             }
         }
 
-        public static void updateAccountInfoInMainDB_OnRemove(String loginEmail, String FlickrUserName, String FlickrUserID)
+        public static void updateAccountInfoInMainDB_OnRemove(String loginEmail, String SmugmugUserName, String SmugmugUserID)
         {
             try
             {

@@ -83,7 +83,7 @@ namespace SmugmugUploader
 				string upload_url = e.Argument.ToString ();
 				// Any logging failure is swallowed here, so it can't affect sign-in. The posting
 				// time is appended after the caller's own timestamp.
-				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_flickr, upload_url + System.DateTime.Now);	
+				GlobalConstFile.postToLogentries (GlobalConstFile.token_log_smugmug, upload_url + System.DateTime.Now);	
 			} catch (Exception) {
 			}
 		}

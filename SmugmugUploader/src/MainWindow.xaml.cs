@@ -678,7 +678,7 @@ namespace SmugmugUploader
                     this.Dispatcher.Invoke((Action)(() =>
                     {
                         AllNewGridCollapse();
-                        grid_ConnectFlickrAccount.Visibility = Visibility.Visible;
+                        grid_ConnectSmugmugAccount.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
                         lbl_UserName.Content = "Welcome, " + userName;
                     }));
@@ -707,7 +707,7 @@ namespace SmugmugUploader
                         grid_MainWorking.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
                         lbl_UserName.Content = "Welcome, " + userName;
-                        img_AddFlickrAccount.Visibility = Visibility.Collapsed;
+                        img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                         GlobalConstFile.reachedMainWorkingGrid = true;
                     }));
                 }
@@ -787,7 +787,7 @@ namespace SmugmugUploader
             {
                 this.Dispatcher.Invoke((Action)(() =>
                 {
-                    lbl_FlickrUserName.Content = UserName;
+                    lbl_SmugmugUserName.Content = UserName;
                 }));
                 if (source.ToUpper() == "NEW")
                 {
@@ -795,7 +795,7 @@ namespace SmugmugUploader
                 }
                 else if (source.ToUpper() == "OLD")
                 {
-                    img_AddFlickrAccount.Visibility = Visibility.Collapsed;
+                    img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                 }
             }
             catch (Exception ex)
@@ -824,7 +824,7 @@ namespace SmugmugUploader
                         AllNewGridCollapse();
                         grid_MainWorking.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
-                        img_AddFlickrAccount.Visibility = Visibility.Collapsed;
+                        img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                         GlobalConstFile.reachedMainWorkingGrid = true;
                     }));
                 }
@@ -1013,7 +1013,7 @@ namespace SmugmugUploader
         }
 
 
-        private void img_RemoveConnectedFlickrAccount_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void img_RemoveConnectedSmugmugAccount_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
@@ -1035,7 +1035,7 @@ namespace SmugmugUploader
                             GlobalConstFile.RespToken_Smg = "";
                             GlobalConstFile.RespSecret_Smg = "";
 
-                            img_AddFlickrAccount.Visibility = Visibility.Visible;
+                            img_AddSmugmugAccount.Visibility = Visibility.Visible;
 
                             GlobalConstFile.updateAccountInfoInMainDB_OnRemove(GlobalConstFile.SmugmugUploader_UserEmail, GlobalConstFile.Smugmug_User_Name, GlobalConstFile.Smugmug_User_ID);
                         }
@@ -1063,7 +1063,7 @@ namespace SmugmugUploader
             {
                 this.Dispatcher.Invoke((Action)(() =>
                 {
-                    img_RemoveConnectedFlickrAccount.IsEnabled = false;
+                    img_RemoveConnectedSmugmugAccount.IsEnabled = false;
                 }));
             }
             catch (Exception ex)
@@ -1081,7 +1081,7 @@ namespace SmugmugUploader
                 {
                     if (GlobalConstFile.ShouldEnable)
                     {
-                        img_RemoveConnectedFlickrAccount.IsEnabled = true;
+                        img_RemoveConnectedSmugmugAccount.IsEnabled = true;
                     }
                 }));
             }
@@ -1109,7 +1109,7 @@ namespace SmugmugUploader
                         if (!bgw_putIntoLogEntries.IsBusy)
                             bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " New user login success " + DateTime.Now);
 
-                        GoToConnectFlickrGrid(emailAddress);
+                        GoToConnectSmugmugGrid(emailAddress);
                         GlobalConstFile.SmugmugUploader_UserEmail = emailAddress;
                         GlobalConstFile.verifyUserAndFix(emailAddress, "Smugmug Uploader", "Windows", "Free");
                         string result = GlobalConstFile.getUserPaidOrFree(emailAddress);
@@ -1137,7 +1137,7 @@ namespace SmugmugUploader
             {
             }
         }
-        public void GoToConnectFlickrGrid(string name)
+        public void GoToConnectSmugmugGrid(string name)
         {
             try
             {
@@ -1145,7 +1145,7 @@ namespace SmugmugUploader
                 {
                     AllNewGridCollapse();
                     grid_TopMost.Visibility = Visibility.Visible;
-                    grid_ConnectFlickrAccount.Visibility = Visibility.Visible;
+                    grid_ConnectSmugmugAccount.Visibility = Visibility.Visible;
                     lbl_UserName.Content = "Welcome, " + name;
                 }));
             }
@@ -1158,7 +1158,7 @@ namespace SmugmugUploader
             this.Dispatcher.Invoke((Action)(() =>
                         {
                             grid_LoginWithGoogleFB.Visibility = Visibility.Collapsed;
-                            grid_ConnectFlickrAccount.Visibility = Visibility.Collapsed;
+                            grid_ConnectSmugmugAccount.Visibility = Visibility.Collapsed;
                             grid_accountSuccessAndAddFolder.Visibility = Visibility.Collapsed;
                             grid_MainWorking.Visibility = Visibility.Collapsed;
                             grid_TopMost.Visibility = Visibility.Collapsed;
@@ -1198,7 +1198,7 @@ namespace SmugmugUploader
             return sMacAddress;
         }
 
-        private void img_AddFlickrAccount_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void img_AddSmugmugAccount_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
@@ -1357,7 +1357,7 @@ namespace SmugmugUploader
         }
 
         #region connect a new account here at start
-        private void img_ConnectFlickrAccountStart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void img_ConnectSmugmugAccountStart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
@@ -1679,7 +1679,7 @@ namespace SmugmugUploader
                     AllNewGridCollapse();
                     grid_MainWorking.Visibility = Visibility.Visible;
                     grid_TopMost.Visibility = Visibility.Visible;
-                    img_AddFlickrAccount.Visibility = Visibility.Collapsed;
+                    img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                     GlobalConstFile.reachedMainWorkingGrid = true;
                 }
             }

@@ -121,7 +121,7 @@ namespace SmugmugUploader
             try
             {
                 string message = e.Argument.ToString();
-                GlobalConstFile.postToLogentries(GlobalConstFile.token_log_flickr, message + DateTime.Now);
+                GlobalConstFile.postToLogentries(GlobalConstFile.token_log_smugmug, message + DateTime.Now);
             }
             catch (Exception ex)
             {

@@ -89,7 +89,7 @@ namespace SmugmugUploader
             try
             {
                 string rtrnVal = e.Argument.ToString();
-                GlobalConstFile.postToLogentries(GlobalConstFile.token_log_flickr, rtrnVal + DateTime.Now);
+                GlobalConstFile.postToLogentries(GlobalConstFile.token_log_smugmug, rtrnVal + DateTime.Now);
             }
             catch (Exception)
             {

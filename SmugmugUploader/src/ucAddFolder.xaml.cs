@@ -499,8 +499,8 @@ namespace SmugmugUploader
         {
             try
             {
-                string qroupForFlickr = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
-                Object resultObj = mineraSqliteHelper.scalarQuery(qroupForFlickr);
+                string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
+                Object resultObj = mineraSqliteHelper.scalarQuery(getIsPause);
 
                 if (resultObj != null && resultObj.ToString().ToUpper() == "FALSE")
                 {
