@@ -148,7 +148,7 @@ namespace SmugmugUploader
 				return;
 			}
 			if (uploadedPhCount != photoCount_full) {
-				if (!checkFolderIsPused (EscapeSqlText (selectedFolderName_), EscapeSqlText (fullFolderPathToShow))) {
+				if (!checkFolderIsPaused (EscapeSqlText (selectedFolderName_), EscapeSqlText (fullFolderPathToShow))) {
 					if (!GlobalConstFile.informedUser) {
 						if (mainFrm.performQuotaFunc ("upload")) {
 							return;
@@ -287,7 +287,7 @@ namespace SmugmugUploader
 				}
 				
 				
-				if (!checkFolderIsPused (selectedFolderName_.Replace ("'", "''"), fullFolderPathToShow.Replace ("'", "''"))) {
+				if (!checkFolderIsPaused (selectedFolderName_.Replace ("'", "''"), fullFolderPathToShow.Replace ("'", "''"))) {
 					if (SmugmugUploadHelper.validateSmugmugNew ((GlobalConstFile.RespToken_Smg), (GlobalConstFile.RespSecret_Smg))) {
 						while (liFilesPhotoTemp.Count > 0) {
 							
@@ -741,10 +741,10 @@ namespace SmugmugUploader
 
 		}
 
-		public bool checkFolderIsPused (string folderName, string folderFulPath)
+		public bool checkFolderIsPaused (string folderName, string folderFullPath)
 		{
 			try {
-				string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
+				string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFullPath + "'";
 				object res = mineraSqliteHelper.scalarQuery (getIsPause);
 				if (res != null && res.ToString ().ToUpper () == "FALSE") {
 					return false;

@@ -34,7 +34,7 @@ namespace SmugmugUploader
         private static string mineraKey = GlobalConstFile.mineraKey;
         BackgroundWorker bgw_uploadPhoto;
         BackgroundWorker bgw_checkModifiedDirectory;
-        Forms.ContextMenuStrip trayMenu1 = new Forms.ContextMenuStrip();
+        Forms.ContextMenuStrip trayMenu = new Forms.ContextMenuStrip();
         Forms.NotifyIcon notify;
         BackgroundWorker bgw_OnAppStart;
         BackgroundWorker bgw_forCheckUpdate;
@@ -216,13 +216,13 @@ namespace SmugmugUploader
             System.Drawing.Image imgCheckUpdate = SmugmugUploader.Properties.Resources.updates;
             System.Drawing.Image imgAbout = SmugmugUploader.Properties.Resources.backupinfo;
 
-            trayMenu1.Items.Add("Open Smugmug Uploader", imgMenuLogo).Click += showMainWindow;
-            trayMenu1.Items.Add("Check Update", imgCheckUpdate).Click += CheckUpdate;
-            trayMenu1.Items.Add("About Us", imgAbout).Click += this.AboutUs;
-            trayMenu1.Items.Add("Quit", imgQuite).Click += shutDownApplication;
+            trayMenu.Items.Add("Open Smugmug Uploader", imgMenuLogo).Click += showMainWindow;
+            trayMenu.Items.Add("Check Update", imgCheckUpdate).Click += CheckUpdate;
+            trayMenu.Items.Add("About Us", imgAbout).Click += this.AboutUs;
+            trayMenu.Items.Add("Quit", imgQuite).Click += shutDownApplication;
 
 
-            notify.ContextMenuStrip = trayMenu1;
+            notify.ContextMenuStrip = trayMenu;
 
 
         }
@@ -834,7 +834,7 @@ namespace SmugmugUploader
             }
         }
 
-        public void AddSeletedFolderIntoList(string folderPath)
+        public void AddSelectedFolderIntoList(string folderPath)
         {
             try
             {
@@ -990,13 +990,13 @@ namespace SmugmugUploader
         {
             try
             {
-                Forms.FolderBrowserDialog fbxDialList = new Forms.FolderBrowserDialog();
-                if (fbxDialList.ShowDialog() == Forms.DialogResult.OK)
+                Forms.FolderBrowserDialog folderBrowserDialog = new Forms.FolderBrowserDialog();
+                if (folderBrowserDialog.ShowDialog() == Forms.DialogResult.OK)
                 {
-                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(fbxDialList.SelectedPath);
-                    if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), fbxDialList.SelectedPath.ToString(), "", "", ""))
+                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderBrowserDialog.SelectedPath);
+                    if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
                     {
-                        AddSeletedFolderIntoList(fbxDialList.SelectedPath);
+                        AddSelectedFolderIntoList(folderBrowserDialog.SelectedPath);
                     }
                     else
                     {
@@ -1256,29 +1256,29 @@ namespace SmugmugUploader
         {
             try
             {
-                Forms.FolderBrowserDialog fbxDialList = new Forms.FolderBrowserDialog();
-                if (fbxDialList.ShowDialog() == Forms.DialogResult.OK)
+                Forms.FolderBrowserDialog folderBrowserDialog = new Forms.FolderBrowserDialog();
+                if (folderBrowserDialog.ShowDialog() == Forms.DialogResult.OK)
                 {
                     if (!bgw_putIntoLogEntries.IsBusy)
                         bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " selected folder for upload " + DateTime.Now);
 
-                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(fbxDialList.SelectedPath);
+                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderBrowserDialog.SelectedPath);
 
                     //getting subfolder list
                     List<string> list_TreeViewList = new List<string>();
-                    list_TreeViewList.Add(fbxDialList.SelectedPath);
+                    list_TreeViewList.Add(folderBrowserDialog.SelectedPath);
                     MessageBoxResult msgBoxResultToBackupSubFolder = MessageBox.Show("Would you like to add sub-folders too for the upload?", "Add sub-folders", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (msgBoxResultToBackupSubFolder == MessageBoxResult.Yes)
                     {
-                        if (!GlobalConstFile.checkFolderOrAccountExist(fbxDialList.SelectedPath.ToString(), "folder", ""))
+                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath.ToString(), "folder", ""))
                         {
-                            string[] dirs = System.IO.Directory.GetDirectories(fbxDialList.SelectedPath);
+                            string[] dirs = System.IO.Directory.GetDirectories(folderBrowserDialog.SelectedPath);
                             foreach (string subDir in dirs)
                             {
                                 LoadSubDirs(subDir, list_TreeViewList);
                             }
                             //Adding Main folder in DB
-                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), fbxDialList.SelectedPath.ToString(), "", "", "");
+                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", "");
                             GetAddedFolders_exist();
                         }
                         else
@@ -1289,7 +1289,7 @@ namespace SmugmugUploader
                     }
                     else
                     {
-                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), fbxDialList.SelectedPath.ToString(), "", "", ""))
+                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
                         {
                             GetAddedFolders_exist();
                         }
@@ -1632,29 +1632,29 @@ namespace SmugmugUploader
         {
             try
             {
-                Forms.FolderBrowserDialog fbxDialList = new Forms.FolderBrowserDialog();
-                if (fbxDialList.ShowDialog() == Forms.DialogResult.OK)
+                Forms.FolderBrowserDialog folderBrowserDialog = new Forms.FolderBrowserDialog();
+                if (folderBrowserDialog.ShowDialog() == Forms.DialogResult.OK)
                 {
                     if (!bgw_putIntoLogEntries.IsBusy)
                         bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " folder selected " + DateTime.Now);
 
-                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(fbxDialList.SelectedPath);
+                    System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderBrowserDialog.SelectedPath);
 
                     //getting subfolder list
                     List<string> list_TreeViewList = new List<string>();
-                    list_TreeViewList.Add(fbxDialList.SelectedPath);
+                    list_TreeViewList.Add(folderBrowserDialog.SelectedPath);
                     MessageBoxResult msgBoxResultToBackupSubFolder = MessageBox.Show("Would you like to add sub-folders too for the upload?", "Add sub-folders", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (msgBoxResultToBackupSubFolder == MessageBoxResult.Yes)
                     {
-                        if (!GlobalConstFile.checkFolderOrAccountExist(fbxDialList.SelectedPath.ToString(), "folder", ""))
+                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath.ToString(), "folder", ""))
                         {
-                            string[] dirs = System.IO.Directory.GetDirectories(fbxDialList.SelectedPath);
+                            string[] dirs = System.IO.Directory.GetDirectories(folderBrowserDialog.SelectedPath);
                             foreach (string subDir in dirs)
                             {
                                 LoadSubDirs(subDir, list_TreeViewList);
                             }
                             //Adding Main folder in DB
-                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), fbxDialList.SelectedPath.ToString(), "", "", "");
+                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", "");
                             GetAddedFolders_exist();
                         }
                         else
@@ -1665,7 +1665,7 @@ namespace SmugmugUploader
                     }
                     else
                     {
-                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), fbxDialList.SelectedPath.ToString(), "", "", ""))
+                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
                         {
                             GetAddedFolders_exist();
                         }
@@ -1704,7 +1704,7 @@ namespace SmugmugUploader
             }
         }
 
-        private void img_CloseMyAccunt_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void img_CloseMyAccount_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {

@@ -232,9 +232,9 @@ namespace SmugmugUploader
             }
             else
             {
-                // Quotes are doubled here because checkFolderIsPused puts its arguments into the
+                // Quotes are doubled here because checkFolderIsPaused puts its arguments into the
                 // query as given.
-                if (!checkFolderIsPused(selectedFolderName_.Replace("'", "''"), fullFolderPathToShow.Replace("'", "''")))
+                if (!checkFolderIsPaused(selectedFolderName_.Replace("'", "''"), fullFolderPathToShow.Replace("'", "''")))
                 {
                     if (!GlobalConstFile.informedUser)
                     {
@@ -495,11 +495,11 @@ namespace SmugmugUploader
         /// running, and any other value counts as paused. A missing row, as for a removed folder,
         /// also counts as paused, so no further pass starts for it; a failed query returns false.
         /// </summary>
-        public bool checkFolderIsPused(string folderName, string folderFulPath)
+        public bool checkFolderIsPaused(string folderName, string folderFullPath)
         {
             try
             {
-                string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFulPath + "'";
+                string getIsPause = "select isPaused from folderAndAccountInfo where folderOrUserName='" + folderName + "' and folderFullPath='" + folderFullPath + "'";
                 Object resultObj = mineraSqliteHelper.scalarQuery(getIsPause);
 
                 if (resultObj != null && resultObj.ToString().ToUpper() == "FALSE")
@@ -753,7 +753,7 @@ namespace SmugmugUploader
 
                     // A folder marked paused in the database stops here and only shows the paused
                     // message; a failed token check ends the pass with no message.
-                    if (!checkFolderIsPused(selectedFolderName_.Replace("'", "''"), fullFolderPathToShow.Replace("'", "''")))
+                    if (!checkFolderIsPaused(selectedFolderName_.Replace("'", "''"), fullFolderPathToShow.Replace("'", "''")))
                     {
                         if (SmugmugUploadHelper.validateSmugmugNew(GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg))
                         {
@@ -766,19 +766,19 @@ namespace SmugmugUploader
                                 // and the loop goes on with the next queued file.
                                 _busy.WaitOne(Timeout.Infinite);
 
-                                string uplodeIdOrNot = "";
-                                filesToUpload fileTou = getFileToUpload();
+                                string uploadIdOrNot = "";
+                                filesToUpload fileToAlbum = getFileToUpload();
                                 // The row has left the folder list, removed or built again: its
                                 // pass ends here, and the new row takes over.
                                 if (rowRemoved) break;
-                                if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileTou.file_name))
+                                if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.file_name))
                                 {
                                     // A file is skipped when uploadStatus has any row for its path
                                     // and user, whatever that row's uploaded flag is.
-                                    if (checkPhotoUploadedBefore(fileTou.full_path, GlobalConstFile.Smugmug_User_ID) == false)
+                                    if (checkPhotoUploadedBefore(fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID) == false)
                                     {
                                         string folderForUploadPics = "";
-                                        if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileTou.file_name, out folderForUploadPics))
+                                        if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.file_name, out folderForUploadPics))
                                         {
                                             // When performQuotaFunc returns true, the whole pass
                                             // ends: the bar is shown full and the method returns,
@@ -788,8 +788,8 @@ namespace SmugmugUploader
                                                 // A non-empty result counts as success; an empty one
                                                 // moves on to the next file without a retry in this
                                                 // pass.
-                                                uplodeIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileTou.full_path, folderForUploadPics, fileTou.file_name);
-                                                if (uplodeIdOrNot != "")
+                                                uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.file_name);
+                                                if (uploadIdOrNot != "")
                                                 {
                                                     this.Dispatcher.Invoke(new Action(delegate()
                                                     {
@@ -815,23 +815,23 @@ namespace SmugmugUploader
                                 }
                                 else
                                 {
-                                    if (checkPhotoUploadedBefore(fileTou.full_path, GlobalConstFile.Smugmug_User_ID) == false)
+                                    if (checkPhotoUploadedBefore(fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID) == false)
                                     {
                                         // createSmugmugAlbum reloads the album map after creating
                                         // the album; if the title is still missing, for example
                                         // because the request failed, the file is skipped in this
                                         // pass.
-                                        createSmugmugAlbum(fileTou.file_name);
+                                        createSmugmugAlbum(fileToAlbum.file_name);
 
-                                        if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileTou.file_name))
+                                        if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.file_name))
                                         {
                                             string folderForUploadPics = "";
-                                            if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileTou.file_name, out folderForUploadPics))
+                                            if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.file_name, out folderForUploadPics))
                                             {
                                                 if (!mainFrm.performQuotaFunc("upload"))
                                                 {
-                                                    uplodeIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileTou.full_path, folderForUploadPics, fileTou.file_name);
-                                                    if (uplodeIdOrNot != "")
+                                                    uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.file_name);
+                                                    if (uploadIdOrNot != "")
                                                     {
                                                         this.Dispatcher.Invoke(new Action(delegate()
                                                         {
@@ -1220,7 +1220,7 @@ namespace SmugmugUploader
                 }
 
                 // The database write runs after either branch, so the paused flag that
-                // checkFolderIsPused reads matches the icon; the row count is not acted on.
+                // checkFolderIsPaused reads matches the icon; the row count is not acted on.
                 int rows = mineraSqliteHelper.insertDeleteUpdateQuery(insert_queryUploadStatus);
                 if (rows == 1)
                 {
