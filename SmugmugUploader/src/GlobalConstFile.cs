@@ -39,8 +39,7 @@ namespace SmugmugUploader
         public static string smugmugUploaderAppDataFolderFileNameDb()
         {
             DirectoryInfo di = new DirectoryInfo(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + @"\Fabrikam Labs\SmugmugUploader");
-            string _mineraAppDataFolderFileNameDb = di.FullName + "\\smugmugUploader.sqlite";
-            return _mineraAppDataFolderFileNameDb;
+            return di.FullName + "\\smugmugUploader.sqlite";
         }
 
         #region Declarations
@@ -395,9 +394,7 @@ namespace SmugmugUploader
 
                 objRequest.Method = "POST";
 
-                string postData = objRequestNew;
-
-                byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+                byte[] byteArray = Encoding.UTF8.GetBytes(objRequestNew);
 
                 objRequest.ContentType = "application/x-www-form-urlencoded";
 
@@ -570,8 +567,8 @@ namespace SmugmugUploader
 
                 diWhere.Add("loginEmail", loginEmail);
 
-                diData.Add("smugmug_username_windows", SmugmugUserName.ToString());
-                diData.Add("smugmug_id_windows", SmugmugUserID.ToString());
+                diData.Add("smugmug_username_windows", SmugmugUserName);
+                diData.Add("smugmug_id_windows", SmugmugUserID);
 
 
 
@@ -759,8 +756,7 @@ namespace SmugmugUploader
                 string selectData = JsonConvert.SerializeObject(diData, Formatting.Indented);
 
                 string responseBack = httpResponseFun("update", "0", tblName, whereData, selectData);
-                JObject jo = JObject.Parse(responseBack);
-                return jo;
+                return JObject.Parse(responseBack);
             }
             catch (Exception ex)
             {

@@ -841,7 +841,7 @@ namespace SmugmugUploader
                 System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderPath);
 
                 GlobalConstFile.stkpnl_UC_AddNEwFolder.Orientation = Orientation.Vertical;
-                ucAddFolder UC_NewAddFolder = new ucAddFolder(user.Name.ToString(), this, folderPath, false, true, "", "");
+                ucAddFolder UC_NewAddFolder = new ucAddFolder(user.Name, this, folderPath, false, true, "", "");
                 UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
                 GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
                 scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
@@ -872,7 +872,7 @@ namespace SmugmugUploader
                 try
                 {
                     System.IO.FileSystemWatcher watcher_inner = new System.IO.FileSystemWatcher();
-                    watcher_inner.Path = dirs[i].ToString();
+                    watcher_inner.Path = dirs[i];
                     watcher_inner.NotifyFilter = System.IO.NotifyFilters.LastAccess | System.IO.NotifyFilters.LastWrite | System.IO.NotifyFilters.FileName | System.IO.NotifyFilters.DirectoryName;
                     watcher_inner.Created += new FileSystemEventHandler(OnChanged);
                     watcher_inner.EnableRaisingEvents = true;
@@ -994,7 +994,7 @@ namespace SmugmugUploader
                 if (folderBrowserDialog.ShowDialog() == Forms.DialogResult.OK)
                 {
                     System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderBrowserDialog.SelectedPath);
-                    if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
+                    if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name, folderBrowserDialog.SelectedPath, "", "", ""))
                     {
                         AddSelectedFolderIntoList(folderBrowserDialog.SelectedPath);
                     }
@@ -1228,13 +1228,13 @@ namespace SmugmugUploader
         //get sub folder function
         private void LoadSubDirs(string dir, List<string> listOfSubFolders)
         {
-            listOfSubFolders.Add(dir.ToString());
+            listOfSubFolders.Add(dir);
             System.IO.DirectoryInfo folderName = new System.IO.DirectoryInfo(dir);
             //adding folder items in db
-            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", folderName.Name.ToString(), dir.ToString(), "", "", "");
+            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", folderName.Name, dir, "", "", "");
             this.Dispatcher.Invoke((Action)(() =>
             {
-                ucAddFolder UC_NewAddFolder = new ucAddFolder(folderName.Name.ToString(), this, dir, false, true, "", "");
+                ucAddFolder UC_NewAddFolder = new ucAddFolder(folderName.Name, this, dir, false, true, "", "");
                 UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
                 GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
                 scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
@@ -1270,7 +1270,7 @@ namespace SmugmugUploader
                     MessageBoxResult msgBoxResultToBackupSubFolder = MessageBox.Show("Would you like to add sub-folders too for the upload?", "Add sub-folders", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (msgBoxResultToBackupSubFolder == MessageBoxResult.Yes)
                     {
-                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath.ToString(), "folder", ""))
+                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath, "folder", ""))
                         {
                             string[] dirs = System.IO.Directory.GetDirectories(folderBrowserDialog.SelectedPath);
                             foreach (string subDir in dirs)
@@ -1278,7 +1278,7 @@ namespace SmugmugUploader
                                 LoadSubDirs(subDir, list_TreeViewList);
                             }
                             //Adding Main folder in DB
-                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", "");
+                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name, folderBrowserDialog.SelectedPath, "", "", "");
                             GetAddedFolders_exist();
                         }
                         else
@@ -1289,7 +1289,7 @@ namespace SmugmugUploader
                     }
                     else
                     {
-                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
+                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name, folderBrowserDialog.SelectedPath, "", "", ""))
                         {
                             GetAddedFolders_exist();
                         }
@@ -1497,8 +1497,7 @@ namespace SmugmugUploader
                 // Set the Method property of the request to POST.
                 request.Method = "POST";
                 // Create POST data and convert it to a byte array.
-                string postData = data;
-                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
+                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(data);
                 // Set the ContentType property of the WebRequest.
                 request.ContentType = "application/x-www-form-urlencoded";
                 // Set the ContentLength property of the WebRequest.
@@ -1646,7 +1645,7 @@ namespace SmugmugUploader
                     MessageBoxResult msgBoxResultToBackupSubFolder = MessageBox.Show("Would you like to add sub-folders too for the upload?", "Add sub-folders", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (msgBoxResultToBackupSubFolder == MessageBoxResult.Yes)
                     {
-                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath.ToString(), "folder", ""))
+                        if (!GlobalConstFile.checkFolderOrAccountExist(folderBrowserDialog.SelectedPath, "folder", ""))
                         {
                             string[] dirs = System.IO.Directory.GetDirectories(folderBrowserDialog.SelectedPath);
                             foreach (string subDir in dirs)
@@ -1654,7 +1653,7 @@ namespace SmugmugUploader
                                 LoadSubDirs(subDir, list_TreeViewList);
                             }
                             //Adding Main folder in DB
-                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", "");
+                            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name, folderBrowserDialog.SelectedPath, "", "", "");
                             GetAddedFolders_exist();
                         }
                         else
@@ -1665,7 +1664,7 @@ namespace SmugmugUploader
                     }
                     else
                     {
-                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name.ToString(), folderBrowserDialog.SelectedPath.ToString(), "", "", ""))
+                        if (GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", user.Name, folderBrowserDialog.SelectedPath, "", "", ""))
                         {
                             GetAddedFolders_exist();
                         }

@@ -197,8 +197,8 @@ namespace SmugmugUploader
                         // catch, which says so and closes the window.
                         string[] arr = new string[] { stuff["rsp"]["Auth"]["User"]["@id"].ToString(), stuff["rsp"]["Auth"]["User"]["@Name"].ToString() };
 
-                        GlobalConstFile.Smugmug_User_ID = arr[0].ToString();
-                        GlobalConstFile.Smugmug_User_Name = arr[1].ToString();
+                        GlobalConstFile.Smugmug_User_ID = arr[0];
+                        GlobalConstFile.Smugmug_User_Name = arr[1];
 
                         //Add to DB AccountDetails 
                         bool accountExist = GlobalConstFile.checkFolderOrAccountExist("", "account", GlobalConstFile.Smugmug_User_ID);
@@ -214,12 +214,12 @@ namespace SmugmugUploader
                             //Add to List
                             if (this.callingWindowP.ToUpper() == "NEW")
                             {
-                                this.mainFrm.AddNewAccountToList(arr[1].ToString(),"NEW");
+                                this.mainFrm.AddNewAccountToList(arr[1],"NEW");
                                 this.mainFrm.GetAddedFolders_exist();
                             }
                             else if (this.callingWindowP.ToUpper() == "OLD")
                             {
-                                this.mainFrm.AddNewAccountToList(arr[1].ToString(), "OLD");
+                                this.mainFrm.AddNewAccountToList(arr[1], "OLD");
                                 this.mainFrm.GetAddedFolders_exist();
                             }
                         }

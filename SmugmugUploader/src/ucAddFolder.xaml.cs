@@ -143,7 +143,7 @@ namespace SmugmugUploader
                 // The icon's image source is the control's only record of running versus paused:
                 // both click handlers compare Source against the two pack URIs, so a folder
                 // restored as paused must start on the play icon.
-                if (isPaused.ToString().ToUpper() == "TRUE")
+                if (isPaused)
                 {
                     img_PausePlay.Source = new BitmapImage(new Uri("pack://application:,,,/SmugmugUploader;component/Images/play.png"));
                 }
@@ -265,11 +265,11 @@ namespace SmugmugUploader
         private void LoadSubDirs(string dir,List<string> listOfSubFolders)
         {
             Console.WriteLine(dir);
-            listOfSubFolders.Add(dir.ToString());
+            listOfSubFolders.Add(dir);
 
             DirectoryInfo di = new DirectoryInfo(dir);
 
-            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", di.Name.ToString(), dir.ToString(), "", "", "");
+            GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", di.Name, dir, "", "", "");
             
             String[] subDirs = System.IO.Directory.GetDirectories(dir);
             foreach (string subDir in subDirs)
@@ -362,7 +362,7 @@ namespace SmugmugUploader
                             // Directory.GetFiles lists only the top level of the folder; if it
                             // throws, that folder is skipped with no dictionary entry, and the
                             // upload still starts with whatever was collected.
-                            string[] files = Directory.GetFiles(listOfSubFolders[iLoop].ToString());
+                            string[] files = Directory.GetFiles(listOfSubFolders[iLoop]);
 
                             foreach(var s in files)
                             {
@@ -417,10 +417,10 @@ namespace SmugmugUploader
                                 }
                             }
                             
-                            DirectoryInfo di2 = new DirectoryInfo(listOfSubFolders[iLoop].ToString());
+                            DirectoryInfo di2 = new DirectoryInfo(listOfSubFolders[iLoop]);
                             // Keyed by folder name; Dictionary.Add throws when the name is already
                             // present, and that exception is caught by the per-folder handler.
-                            dictAlbumAndFilePath_Loc.Add(di2.Name.ToString(),listOfFilesToUpload);
+                            dictAlbumAndFilePath_Loc.Add(di2.Name,listOfFilesToUpload);
                         }
                         catch (Exception ex)
                         {
