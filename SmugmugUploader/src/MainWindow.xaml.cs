@@ -116,7 +116,7 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     GlobalConstFile.stkpnl_UC_AddNEwAccount.Children.Clear();
                     DataTable tb = new DataTable();
@@ -134,7 +134,7 @@ namespace SmugmugUploader
                     {
                         AddNewAccountToList("Not connected.", "old");
                     }
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -149,7 +149,7 @@ namespace SmugmugUploader
             try
             {
                 DataTable tb_existOrNot = new DataTable();
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     foreach (ucAddFolder oldRow in GlobalConstFile.stkpnl_UC_AddNEwFolder.Children)
                         oldRow.stopWorker();
@@ -157,13 +157,13 @@ namespace SmugmugUploader
                     foreach (System.IO.FileSystemWatcher folderWatcher in folderWatchers)
                         folderWatcher.Dispose();
                     folderWatchers.Clear();
-                }));
+                });
                 string queryGetAddedFolder = "select folderOrUserName,folderFullPath,isPaused,token,token_secret from folderAndAccountInfo where folderOrAccount='folder' order by id desc";
                 tb_existOrNot = mineraSqliteHelper.readerQuery(queryGetAddedFolder);
 
                 if (tb_existOrNot.Rows.Count > 0)
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         GlobalConstFile.getTotalFilesQueuedForUpload = 0;
                         for (int i = 0; i < tb_existOrNot.Rows.Count; i++)
@@ -186,14 +186,14 @@ namespace SmugmugUploader
                             //Creating File Watcher To Know Any Modifications Add/Delete/Rename Etc
                             CreateFileWatcher(tb_existOrNot.Rows[i]["folderFullPath"].ToString());
                         }
-                    }));
+                    });
                 }
                 else
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         GlobalConstFile.getTotalFilesQueuedForUpload = 0;
-                    }));
+                    });
                 }
             }
             catch (Exception ex)
@@ -294,20 +294,20 @@ namespace SmugmugUploader
 
                                     procInfo.FileName = Path.GetTempPath() + "downloadDll.exe";
                                     Process p = Process.Start(procInfo);
-                                    this.Dispatcher.Invoke((Action)(() =>
+                                    this.Dispatcher.Invoke(() =>
                                     {
                                         this.Close();
                                         Application.Current.Shutdown();
-                                    }));
+                                    });
                                 }
                                 else
                                 {
                                         Process.Start(Path.GetTempPath() + "downloadDll.exe"); 
-                                        this.Dispatcher.Invoke((Action)(() =>
+                                        this.Dispatcher.Invoke(() =>
                                         {
                                             this.Close();
                                             Application.Current.Shutdown();
-                                        }));                                   
+                                        });                                   
                                 }
 
                             }
@@ -321,9 +321,9 @@ namespace SmugmugUploader
                     {
                         if (e.Argument == null)
                         {
-                            this.Dispatcher.Invoke((Action)(() =>
+                            this.Dispatcher.Invoke(() =>
                                 MessageBox.Show(this, "You are running latest version of Smugmug Uploader")
-                             ));
+                             );
                         }
                     }
                 }
@@ -332,9 +332,9 @@ namespace SmugmugUploader
                     // Offline, or the server's answer is not a version.
                     if (e.Argument == null)
                     {
-                        this.Dispatcher.Invoke((Action)(() =>
+                        this.Dispatcher.Invoke(() =>
                             MessageBox.Show(this, "Sorry, Smugmug Uploader could not check for updates. Please try again later.")
-                         ));
+                         );
                     }
                 }
             }
@@ -381,21 +381,21 @@ namespace SmugmugUploader
 
                                     procInfo.FileName = Path.GetTempPath() + "downloadDll.exe";
                                     Process p = Process.Start(procInfo);
-                                    this.Dispatcher.Invoke((Action)(() =>
+                                    this.Dispatcher.Invoke(() =>
                                     {
                                         this.Close();
                                         Application.Current.Shutdown();
-                                    }));
+                                    });
                                 }
                                 else
                                 {
                                     Process.Start(Path.GetTempPath() + "downloadDll.exe"); 
 
-                                    this.Dispatcher.Invoke((Action)(() =>
+                                    this.Dispatcher.Invoke(() =>
                                     {
                                         this.Close();
                                         Application.Current.Shutdown();
-                                    }));                                    
+                                    });                                    
                                 }
 
                             }
@@ -631,28 +631,28 @@ namespace SmugmugUploader
 
                     if (planUserChoose.ToUpper() == "FREE")
                     {
-                        this.Dispatcher.Invoke((Action)(() =>
+                        this.Dispatcher.Invoke(() =>
                         {
                             GlobalConstFile.userCurrentPlan = "free";
                             this.Title = "Smugmug Uploader (Free)";
-                        }));
+                        });
                     }
                     else if (planUserChoose.ToUpper() == "PAID")
                     {
-                        this.Dispatcher.Invoke((Action)(() =>
+                        this.Dispatcher.Invoke(() =>
                         {
                             GlobalConstFile.userCurrentPlan = "premium";
                             this.Title = "Smugmug Uploader (Premium)";
-                        }));
+                        });
                     }
 
                     performQuotaFunc("upload");
 
                     ViewWorkingMainGrid(userEmail.ToString());
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         grid_SplashScreen.Visibility = Visibility.Collapsed;
-                    }));
+                    });
                 }
                 else
                 {
@@ -675,33 +675,33 @@ namespace SmugmugUploader
                     if (!bgw_putIntoLogEntries.IsBusy)
                         bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " User account not connect at start " + DateTime.Now);
 
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         AllNewGridCollapse();
                         grid_ConnectSmugmugAccount.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
                         lbl_UserName.Content = "Welcome, " + userName;
-                    }));
+                    });
                 }
                 else if (!isFolderAssociated())
                 {
                     if (!bgw_putIntoLogEntries.IsBusy)
                         bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " folder not connected at start " + DateTime.Now);
 
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         AllNewGridCollapse();
                         grid_accountSuccessAndAddFolder.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
                         lbl_UserName.Content = "Welcome, " + userName;
-                    }));
+                    });
                 }
                 else
                 {
                     if (!bgw_putIntoLogEntries.IsBusy)
                         bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " under account and folder connected " + DateTime.Now);
 
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         AllNewGridCollapse();
                         grid_MainWorking.Visibility = Visibility.Visible;
@@ -709,7 +709,7 @@ namespace SmugmugUploader
                         lbl_UserName.Content = "Welcome, " + userName;
                         img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                         GlobalConstFile.reachedMainWorkingGrid = true;
-                    }));
+                    });
                 }
                 GetAddedFolders_exist();
                 GetAddedAccounts_exist();
@@ -770,11 +770,11 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     AllNewGridCollapse();
                     grid_LoginWithGoogleFB.Visibility = Visibility.Visible;
-                }));
+                });
             }
             catch (Exception )
             {
@@ -785,10 +785,10 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     lbl_SmugmugUserName.Content = UserName;
-                }));
+                });
                 if (source.ToUpper() == "NEW")
                 {
                     GoToaccountSuccessAndAddFolderGrid();
@@ -810,23 +810,23 @@ namespace SmugmugUploader
             {
                 if (!isFolderAssociated())
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         AllNewGridCollapse();
                         grid_accountSuccessAndAddFolder.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
-                    }));
+                    });
                 }
                 else
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         AllNewGridCollapse();
                         grid_MainWorking.Visibility = Visibility.Visible;
                         grid_TopMost.Visibility = Visibility.Visible;
                         img_AddSmugmugAccount.Visibility = Visibility.Collapsed;
                         GlobalConstFile.reachedMainWorkingGrid = true;
-                    }));
+                    });
                 }
             }
             catch (Exception )
@@ -899,19 +899,19 @@ namespace SmugmugUploader
                 int totalFilesBackedUp = checkIfFreeQuotaExceeds();
                 if (GlobalConstFile.userCurrentPlan.ToUpper() == "FREE")
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         linkLbl_GoPremium.Visibility = Visibility.Visible;
                         lbl_TotalBackedUp.Content = totalFilesBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture) + "/500  photos & videos backed up.";
-                    }));
+                    });
                 }
                 else
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         linkLbl_GoPremium.Visibility = Visibility.Collapsed;
                         lbl_TotalBackedUp.Content = totalFilesBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture) + " photos & videos backed up.";
-                    }));
+                    });
                 }
             }
             catch (Exception ex)
@@ -929,20 +929,20 @@ namespace SmugmugUploader
                 int totalFilesBackedUp = checkIfFreeQuotaExceeds();
                 if (GlobalConstFile.userCurrentPlan.ToUpper() == "FREE")
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         linkLbl_GoPremium.Visibility = Visibility.Visible;
                         lbl_TotalBackedUp.Content = totalFilesBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture) + "/500  photos & videos backed up.";
-                    }));
+                    });
                 }
                 else
                 {
                     totalFilesBackedUp = getTotalPhVdCountAtStart();
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         linkLbl_GoPremium.Visibility = Visibility.Collapsed;
                         lbl_TotalBackedUp.Content = totalFilesBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture) + " photos & videos backed up.";
-                    }));
+                    });
                 }
             }
             catch (Exception ex)
@@ -1061,10 +1061,10 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     img_RemoveConnectedSmugmugAccount.IsEnabled = false;
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -1077,13 +1077,13 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     if (GlobalConstFile.ShouldEnable)
                     {
                         img_RemoveConnectedSmugmugAccount.IsEnabled = true;
                     }
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -1115,19 +1115,19 @@ namespace SmugmugUploader
                         string result = GlobalConstFile.getUserPaidOrFree(emailAddress);
                         if (result.ToUpper() == "FREE")
                         {
-                            this.Dispatcher.Invoke((Action)(() =>
+                            this.Dispatcher.Invoke(() =>
                             {
                                 GlobalConstFile.userCurrentPlan = "free";
                                 this.Title = "Smugmug Uploader (Free)";
-                            }));
+                            });
                         }
                         else if (result.ToUpper() == "PAID")
                         {
-                            this.Dispatcher.Invoke((Action)(() =>
+                            this.Dispatcher.Invoke(() =>
                             {
                                 GlobalConstFile.userCurrentPlan = "premium";
                                 this.Title = "Smugmug Uploader (Premium)";
-                            }));
+                            });
                         }
                         performQuotaFunc("upload");
                     }
@@ -1141,13 +1141,13 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     AllNewGridCollapse();
                     grid_TopMost.Visibility = Visibility.Visible;
                     grid_ConnectSmugmugAccount.Visibility = Visibility.Visible;
                     lbl_UserName.Content = "Welcome, " + name;
-                }));
+                });
             }
             catch (Exception )
             {
@@ -1155,7 +1155,7 @@ namespace SmugmugUploader
         }
         private void AllNewGridCollapse()
         {
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
                         {
                             grid_LoginWithGoogleFB.Visibility = Visibility.Collapsed;
                             grid_ConnectSmugmugAccount.Visibility = Visibility.Collapsed;
@@ -1166,7 +1166,7 @@ namespace SmugmugUploader
                             grid_MyAccount.Visibility = Visibility.Collapsed;
                             grid_SplashScreen.Visibility = Visibility.Collapsed;
                             grid_showQuotaExpireInfo.Visibility = Visibility.Collapsed;
-                        }));
+                        });
         }
         public int MAC_AddessExistOrNot(string macAddress, string platform, string loginEmail)
         {
@@ -1232,13 +1232,13 @@ namespace SmugmugUploader
             System.IO.DirectoryInfo folderName = new System.IO.DirectoryInfo(dir);
             //adding folder items in db
             GlobalConstFile.addFolderOrAccountDetailsIntoDB("folder", folderName.Name, dir, "", "", "");
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 ucAddFolder UC_NewAddFolder = new ucAddFolder(folderName.Name, this, dir, false, true, "", "");
                 UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
                 GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
                 scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
-            }));
+            });
 
 
             //Creating File Watcher To Know Any Modifications Add/Delete/Rename Etc
@@ -1549,10 +1549,10 @@ namespace SmugmugUploader
                 {
                     isExceeds = true;
 
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         grid_showQuotaExpireInfo.Visibility = Visibility.Visible;
-                    }));
+                    });
                     if (source.ToUpper() != "CLOSE")
                     {
                         //updating count in main
@@ -1563,10 +1563,10 @@ namespace SmugmugUploader
                 else if (GlobalConstFile.userCurrentPlan.ToUpper() == "FREE" & quotaExceeds > GlobalConstFile.freeUserQuota)
                 {
                     isExceeds = true;
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         grid_showQuotaExpireInfo.Visibility = Visibility.Visible;
-                    }));
+                    });
                     if (source.ToUpper() != "CLOSE")
                     {
                         //updating count in main
@@ -1707,7 +1707,7 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     if (GlobalConstFile.reachedMainWorkingGrid)
                     {
@@ -1722,7 +1722,7 @@ namespace SmugmugUploader
                         AllNewGridCollapse();
                         CheckLoginStateInCurrentMachine();
                     }
-                }));
+                });
             }
             catch (Exception )
             {
@@ -1733,7 +1733,7 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     if (GlobalConstFile.reachedMainWorkingGrid)
                     {
@@ -1748,7 +1748,7 @@ namespace SmugmugUploader
                         AllNewGridCollapse();
                         CheckLoginStateInCurrentMachine();
                     }
-                }));
+                });
             }
             catch (Exception )
             {
@@ -1776,12 +1776,12 @@ namespace SmugmugUploader
                 tb = mineraSqliteHelper.readerQuery(query);
                 if (tb.Rows.Count > 0)
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         txb_DateJoined.Text = tb.Rows[0]["userInfo_Ts"].ToString();
                         txb_EmailAddress.Text = tb.Rows[0]["loginEmail"].ToString();
                         txb_AccountType.Text = GlobalConstFile.userCurrentPlan;
-                    }));
+                    });
                 }
 
                 //photo count
@@ -1798,19 +1798,19 @@ namespace SmugmugUploader
 
                 if (number_photo != null)
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         totalPhotosBackedUp = Convert.ToInt32(number_photo);
                         txb_totalPhotoBacked.Text = totalPhotosBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
-                    }));
+                    });
                 }
                 if (number_video != null)
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         totalVideosBackedUp = Convert.ToInt32(number_video);
                         txb_totalVideoBacked.Text = totalVideosBackedUp.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture);
-                    }));
+                    });
                 }
 
             }
@@ -1824,7 +1824,7 @@ namespace SmugmugUploader
         {
             try
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     if (GlobalConstFile.reachedMainWorkingGrid)
                     {
@@ -1839,7 +1839,7 @@ namespace SmugmugUploader
                         AllNewGridCollapse();
                         CheckLoginStateInCurrentMachine();
                     }
-                }));
+                });
             }
             catch (Exception )
             { }
@@ -1850,12 +1850,12 @@ namespace SmugmugUploader
             if (!bgw_putIntoLogEntries.IsBusy)
                 bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " Help clicked " + DateTime.Now);
 
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 AllNewGridCollapse();
                 grid_Help.Visibility = Visibility.Visible;
                 grid_TopMost.Visibility = Visibility.Visible;
-            }));
+            });
         }
 
         private void HyperLink_GoPremium_Click(object sender, RoutedEventArgs e)
