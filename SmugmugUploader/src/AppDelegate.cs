@@ -56,7 +56,7 @@ namespace SmugmugUploader
             NSMenuItem item1 = new NSMenuItem("Open Smugmug Uploader");
             item1.Image = NSImage.ImageNamed("uplogo.png");
             item1.Image.Size = new CGSize(16, 16);
-            item1.Activated += HandleActivated2;
+            item1.Activated += showMainWindow;
             submenu.AddItem(item1);
 
             submenu.AddItem(NSMenuItem.SeparatorItem);
@@ -64,7 +64,7 @@ namespace SmugmugUploader
             NSMenuItem item2 = new NSMenuItem("About Us");
             item2.Image = NSImage.ImageNamed("backupinfo.png");
             item2.Image.Size = new CGSize(16, 16);
-            item2.Activated += HandleActivated1;
+            item2.Activated += AboutUs;
             submenu.AddItem(item2);
 
             submenu.AddItem(NSMenuItem.SeparatorItem);
@@ -72,7 +72,7 @@ namespace SmugmugUploader
             NSMenuItem item3 = new NSMenuItem("Check Update");
             item3.Image = NSImage.ImageNamed("updates.png");
             item3.Image.Size = new CGSize(16, 16);
-            item3.Activated += HandleActivated3;
+            item3.Activated += CheckUpdate;
             submenu.AddItem(item3);
 
             submenu.AddItem(NSMenuItem.SeparatorItem);
@@ -80,7 +80,7 @@ namespace SmugmugUploader
             NSMenuItem menuItemOut = new NSMenuItem("Quit");
             menuItemOut.Image = NSImage.ImageNamed("quite.png");
             menuItemOut.Image.Size = new CGSize(16, 16);
-            menuItemOut.Activated += HandleActivated4;
+            menuItemOut.Activated += shutDownApplication;
             submenu.AddItem(menuItemOut);
 
             NSStatusItem statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(30);
@@ -166,7 +166,7 @@ namespace SmugmugUploader
         {
 
         }
-        void HandleActivated4(object sender, System.EventArgs e)
+        void shutDownApplication(object sender, System.EventArgs e)
         {
             try
             {
@@ -209,13 +209,13 @@ namespace SmugmugUploader
 
 
         }
-        void HandleActivated1(object sender, System.EventArgs e)
+        void AboutUs(object sender, System.EventArgs e)
         {
-            AboutUSController adduser = new AboutUSController();
-            adduser.ShowWindow(this);
+            AboutUSController aboutUs = new AboutUSController();
+            aboutUs.ShowWindow(this);
          }
 
-        void HandleActivated2(object sender, System.EventArgs e)
+        void showMainWindow(object sender, System.EventArgs e)
         {
             try
             {
@@ -406,7 +406,7 @@ namespace SmugmugUploader
             }
         }
 
-        void HandleActivated3(object sender, System.EventArgs e)
+        void CheckUpdate(object sender, System.EventArgs e)
         {
             if (!bgwCheckUpdate.IsBusy)
             {
