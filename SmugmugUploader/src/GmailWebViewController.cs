@@ -164,7 +164,7 @@ namespace SmugmugUploader
                     {
                         string code = title.Replace("Success code=", string.Empty);
                         Console.WriteLine(code);
-                        GetAccessTokenGmail_(code);
+                        GetAccessTokenGmail(code);
                     }
 			}
 			catch (Exception ex)
@@ -177,7 +177,7 @@ namespace SmugmugUploader
 		/// Exchanges the code for tokens and fetches the profile. Every failure is written to the
 		/// console and leaves the window open.
 		/// </summary>
-		public void GetAccessTokenGmail_(string code)
+		public void GetAccessTokenGmail(string code)
 		{
 			try
 			{
@@ -262,7 +262,7 @@ namespace SmugmugUploader
 			}
 		}
 		/// <summary>
-		/// Performs the same exchange and profile lookup as GetAccessTokenGmail_. On success it
+		/// Performs the same exchange and profile lookup as GetAccessTokenGmail. On success it
 		/// only records the email, notifies the parent and closes, and posts no log line.
 		/// </summary>
 		public void GetAccessTokenGmail1(string codeGmail)

@@ -46,7 +46,7 @@ namespace SmugmugUploader.GoogleLogin
                 string title = webBrowser_Awesomium.Title;
                 if (title.ToUpper().Contains("SUCCESS CODE="))
                 {
-                    GetAccessTokenGmail_(title.Replace("Success code=", string.Empty));
+                    GetAccessTokenGmail(title.Replace("Success code=", string.Empty));
                 }
             }
             catch (Exception ex)
@@ -59,7 +59,7 @@ namespace SmugmugUploader.GoogleLogin
         /// Exchanges the code for an access token, reads the profile's email with it and, when
         /// there is one, hands it to the main window and closes.
         /// </summary>
-        public void GetAccessTokenGmail_(string code)
+        public void GetAccessTokenGmail(string code)
         {
             string parameters = string.Format("client_id={0}&client_secret={1}&grant_type=authorization_code&code={2}&redirect_uri={3}", CLIENT_ID_gmail, CLIENT_SECRET_gmail, code, REDIRECT_URI);
 

@@ -191,11 +191,11 @@ namespace SmugmugUploader
                         doc.LoadXml(tokenResp);
                         string resp2 = JsonConvert.SerializeXmlNode(doc);
 
-                        JObject stuff = JObject.Parse(resp2);
+                        JObject reply = JObject.Parse(resp2);
                         // Expects rsp/Auth/User with id and Name attributes; JSON conversion of
                         // XML prefixes attributes with "@". A missing node throws into the outer
                         // catch, which says so and closes the window.
-                        string[] arr = new string[] { stuff["rsp"]["Auth"]["User"]["@id"].ToString(), stuff["rsp"]["Auth"]["User"]["@Name"].ToString() };
+                        string[] arr = new string[] { reply["rsp"]["Auth"]["User"]["@id"].ToString(), reply["rsp"]["Auth"]["User"]["@Name"].ToString() };
 
                         GlobalConstFile.Smugmug_User_ID = arr[0];
                         GlobalConstFile.Smugmug_User_Name = arr[1];

@@ -86,8 +86,8 @@ namespace SmugmugUploader
 
                     // Progress is worked out after start moves on, so the last pass can show over
                     // 100%. Example: 12288/10000 shows 123%.
-                    double _TampPercentage = (start / (numBytes * 1.0)) * 100;
-                    Console.WriteLine(DateTime.Now.ToString() + " > smugmug uploading: "+ Math.Round(_TampPercentage,0) + "%");
+                    double percentage = (start / (numBytes * 1.0)) * 100;
+                    Console.WriteLine(DateTime.Now.ToString() + " > smugmug uploading: "+ Math.Round(percentage,0) + "%");
                 }
 
                 response = (HttpWebResponse)request.GetResponse();
@@ -99,10 +99,10 @@ namespace SmugmugUploader
                 // backslashes and the parser does not see them as escapes.
                 responseString = responseString.Replace("\\", "\\\\");
 
-                JObject stuff = JObject.Parse(responseString);
-                if ((stuff["STAT"].ToString().ToUpper() == "OK") && (stuff["METHOD"].ToString().ToUpper() == "SMUGMUG.IMAGES.UPLOAD"))
+                JObject reply = JObject.Parse(responseString);
+                if ((reply["STAT"].ToString().ToUpper() == "OK") && (reply["METHOD"].ToString().ToUpper() == "SMUGMUG.IMAGES.UPLOAD"))
                 {
-                    uploadId = stuff["IMAGE"]["ID"].ToString();
+                    uploadId = reply["IMAGE"]["ID"].ToString();
                     // The checksum column holds the user id joined to the local path, not a file hash.
                     string checksumT = GlobalConstFile.Smugmug_User_ID + "_" + path;
                 
@@ -317,81 +317,81 @@ namespace SmugmugUploader
 
                 // The table is rebuilt on every call. A repeated key in Add would throw and make
                 // every lookup return null.
-                Dictionary<string, string> dicString = new Dictionary<string, string>();
-                dicString.Add(".bmp", "image/bmp");
-                dicString.Add(".gif", "image/gif");
-                dicString.Add(".jpeg", "image/jpeg");
-                dicString.Add(".jpg", "image/jpeg");
-                dicString.Add(".png", "image/png");
-                dicString.Add(".tif", "image/tiff");
-                dicString.Add(".tiff", "image/tiff");
-                dicString.Add(".doc", "application/msword");
-                dicString.Add(".docx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document");
-                dicString.Add(".pdf", "application/pdf");
-                dicString.Add(".ppt", "application/vnd.ms-powerpoint");
-                dicString.Add(".pptx", "application/vnd.openxmlformats-officedocument.presentationml.presentation");
-                dicString.Add(".xlsx","application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
-                dicString.Add(".xls", "application/vnd.ms-excel");
-                dicString.Add(".csv", "text/csv");
-                dicString.Add(".xml", "text/xml");
-                dicString.Add(".txt", "text/plain");
-                dicString.Add(".zip", "application/zip");
-                dicString.Add(".ogg", "application/ogg");
-                dicString.Add(".mp3", "audio/mpeg");
-                dicString.Add(".wma", "audio/x-ms-wma");
-                dicString.Add(".wav", "audio/x-wav");
-                dicString.Add(".wmv", "video/x-ms-wmv");
-                dicString.Add(".swf", "application/x-shockwave-flash");
-                dicString.Add(".avi", "video/avi");
-                dicString.Add(".mp4", "video/mp4");
-                dicString.Add(".mpeg", "video/mpeg");
-                dicString.Add(".mpg", "video/mpeg");
-                dicString.Add(".mts", "video/mts");
-                dicString.Add(".m2ts", "video/m2ts");
-                dicString.Add(".m2t", "video/m2t");
-                dicString.Add(".qt", "video/quicktime");
-                dicString.Add(".mkv", "video/mkv");
-                dicString.Add(".3gp", "video/3gp");
-                dicString.Add(".mov", "video/quicktime");
-                dicString.Add(".3fr", "image/3fr");
-                dicString.Add(".ari", "image/ari");
-                dicString.Add(".arw", "image/arw");
-                dicString.Add(".bay", "image/bay");
-                dicString.Add(".crw", "image/crw");
-                dicString.Add(".cr2", "image/cr2");
-                dicString.Add(".cap", "image/cap");
-                dicString.Add(".dcs", "image/dcs");
-                dicString.Add(".dcr", "image/dcr");
-                dicString.Add(".dng", "image/dng");
-                dicString.Add(".drf", "image/drf");
-                dicString.Add(".eip", "image/eip");
-                dicString.Add(".erf", "image/erf");
-                dicString.Add(".fff", "image/fff");
-                dicString.Add(".iiq", "image/iiq");
-                dicString.Add(".k25", "image/k25");
-                dicString.Add(".kdc", "image/kdc");
-                dicString.Add(".mdc", "image/mdc");
-                dicString.Add(".mef", "image/mef");
-                dicString.Add(".mos", "image/mos");
-                dicString.Add(".mrw", "image/mrw");
-                dicString.Add(".nef", "image/nef");
-                dicString.Add(".nrw", "image/nrw");
-                dicString.Add(".obm", "image/obm");
-                dicString.Add(".orf", "image/orf");
-                dicString.Add(".pef", "image/pef");
-                dicString.Add(".ptx", "image/ptx");
-                dicString.Add(".pxn", "image/pxn");
-                dicString.Add(".r3d", "image/r3d");
-                dicString.Add(".raf", "image/raf");
-                dicString.Add(".raw", "image/raw");
-                dicString.Add(".rwl", "image/rwl");
-                dicString.Add(".rwt", "image/rwt");
-                dicString.Add(".rwz", "image/rwz");
-                dicString.Add(".sr2", "image/sr2");
-                dicString.Add(".srf", "image/srf");
-                dicString.Add(".srw", "image/srw");
-                dicString.Add(".x3f", "image/x3f");
-                return dicString[FileExtension];
+                Dictionary<string, string> mimeTypes = new Dictionary<string, string>();
+                mimeTypes.Add(".bmp", "image/bmp");
+                mimeTypes.Add(".gif", "image/gif");
+                mimeTypes.Add(".jpeg", "image/jpeg");
+                mimeTypes.Add(".jpg", "image/jpeg");
+                mimeTypes.Add(".png", "image/png");
+                mimeTypes.Add(".tif", "image/tiff");
+                mimeTypes.Add(".tiff", "image/tiff");
+                mimeTypes.Add(".doc", "application/msword");
+                mimeTypes.Add(".docx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document");
+                mimeTypes.Add(".pdf", "application/pdf");
+                mimeTypes.Add(".ppt", "application/vnd.ms-powerpoint");
+                mimeTypes.Add(".pptx", "application/vnd.openxmlformats-officedocument.presentationml.presentation");
+                mimeTypes.Add(".xlsx","application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
+                mimeTypes.Add(".xls", "application/vnd.ms-excel");
+                mimeTypes.Add(".csv", "text/csv");
+                mimeTypes.Add(".xml", "text/xml");
+                mimeTypes.Add(".txt", "text/plain");
+                mimeTypes.Add(".zip", "application/zip");
+                mimeTypes.Add(".ogg", "application/ogg");
+                mimeTypes.Add(".mp3", "audio/mpeg");
+                mimeTypes.Add(".wma", "audio/x-ms-wma");
+                mimeTypes.Add(".wav", "audio/x-wav");
+                mimeTypes.Add(".wmv", "video/x-ms-wmv");
+                mimeTypes.Add(".swf", "application/x-shockwave-flash");
+                mimeTypes.Add(".avi", "video/avi");
+                mimeTypes.Add(".mp4", "video/mp4");
+                mimeTypes.Add(".mpeg", "video/mpeg");
+                mimeTypes.Add(".mpg", "video/mpeg");
+                mimeTypes.Add(".mts", "video/mts");
+                mimeTypes.Add(".m2ts", "video/m2ts");
+                mimeTypes.Add(".m2t", "video/m2t");
+                mimeTypes.Add(".qt", "video/quicktime");
+                mimeTypes.Add(".mkv", "video/mkv");
+                mimeTypes.Add(".3gp", "video/3gp");
+                mimeTypes.Add(".mov", "video/quicktime");
+                mimeTypes.Add(".3fr", "image/3fr");
+                mimeTypes.Add(".ari", "image/ari");
+                mimeTypes.Add(".arw", "image/arw");
+                mimeTypes.Add(".bay", "image/bay");
+                mimeTypes.Add(".crw", "image/crw");
+                mimeTypes.Add(".cr2", "image/cr2");
+                mimeTypes.Add(".cap", "image/cap");
+                mimeTypes.Add(".dcs", "image/dcs");
+                mimeTypes.Add(".dcr", "image/dcr");
+                mimeTypes.Add(".dng", "image/dng");
+                mimeTypes.Add(".drf", "image/drf");
+                mimeTypes.Add(".eip", "image/eip");
+                mimeTypes.Add(".erf", "image/erf");
+                mimeTypes.Add(".fff", "image/fff");
+                mimeTypes.Add(".iiq", "image/iiq");
+                mimeTypes.Add(".k25", "image/k25");
+                mimeTypes.Add(".kdc", "image/kdc");
+                mimeTypes.Add(".mdc", "image/mdc");
+                mimeTypes.Add(".mef", "image/mef");
+                mimeTypes.Add(".mos", "image/mos");
+                mimeTypes.Add(".mrw", "image/mrw");
+                mimeTypes.Add(".nef", "image/nef");
+                mimeTypes.Add(".nrw", "image/nrw");
+                mimeTypes.Add(".obm", "image/obm");
+                mimeTypes.Add(".orf", "image/orf");
+                mimeTypes.Add(".pef", "image/pef");
+                mimeTypes.Add(".ptx", "image/ptx");
+                mimeTypes.Add(".pxn", "image/pxn");
+                mimeTypes.Add(".r3d", "image/r3d");
+                mimeTypes.Add(".raf", "image/raf");
+                mimeTypes.Add(".raw", "image/raw");
+                mimeTypes.Add(".rwl", "image/rwl");
+                mimeTypes.Add(".rwt", "image/rwt");
+                mimeTypes.Add(".rwz", "image/rwz");
+                mimeTypes.Add(".sr2", "image/sr2");
+                mimeTypes.Add(".srf", "image/srf");
+                mimeTypes.Add(".srw", "image/srw");
+                mimeTypes.Add(".x3f", "image/x3f");
+                return mimeTypes[FileExtension];
             }
             catch (Exception ex)
             {
