@@ -84,9 +84,9 @@ namespace SmugmugUploader
 
         public static int getTotalFilesQueuedForUpload = 0;
 
-        public static StackPanel stkpnl_UC_AddNEwAccount = new StackPanel();
+        public static StackPanel stkpnl_UC_AddNewAccount = new StackPanel();
 
-        public static StackPanel stkpnl_UC_AddNEwFolder = new StackPanel();
+        public static StackPanel stkpnl_UC_AddNewFolder = new StackPanel();
 
         public static SQLiteConnection conForInsert = new SQLiteConnection("data source=" + smugmugUploaderAppDataFolderFileNameDb());
 

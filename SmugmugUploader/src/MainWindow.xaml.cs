@@ -118,7 +118,7 @@ namespace SmugmugUploader
             {
                 this.Dispatcher.Invoke(() =>
                 {
-                    GlobalConstFile.stkpnl_UC_AddNEwAccount.Children.Clear();
+                    GlobalConstFile.stkpnl_UC_AddNewAccount.Children.Clear();
                     DataTable tb = new DataTable();
                     string queryGetAddedAccount = "select folderOrUserName,userAccountId,token,token_secret from folderAndAccountInfo where folderOrAccount='account'";
                     tb = mineraSqliteHelper.readerQuery(queryGetAddedAccount);
@@ -151,9 +151,9 @@ namespace SmugmugUploader
                 DataTable tb_existOrNot = new DataTable();
                 this.Dispatcher.Invoke(() =>
                 {
-                    foreach (ucAddFolder oldRow in GlobalConstFile.stkpnl_UC_AddNEwFolder.Children)
+                    foreach (ucAddFolder oldRow in GlobalConstFile.stkpnl_UC_AddNewFolder.Children)
                         oldRow.stopWorker();
-                    GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Clear();
+                    GlobalConstFile.stkpnl_UC_AddNewFolder.Children.Clear();
                     foreach (System.IO.FileSystemWatcher folderWatcher in folderWatchers)
                         folderWatcher.Dispose();
                     folderWatchers.Clear();
@@ -168,7 +168,7 @@ namespace SmugmugUploader
                         GlobalConstFile.getTotalFilesQueuedForUpload = 0;
                         for (int i = 0; i < tb_existOrNot.Rows.Count; i++)
                         {
-                            GlobalConstFile.stkpnl_UC_AddNEwFolder.Orientation = Orientation.Vertical;
+                            GlobalConstFile.stkpnl_UC_AddNewFolder.Orientation = Orientation.Vertical;
                             bool IsPausedChecked = false;
                             if (tb_existOrNot.Rows[i]["isPaused"].ToString().ToUpper() == "FALSE")
                             {
@@ -180,8 +180,8 @@ namespace SmugmugUploader
                             }
                             ucAddFolder UC_NewAddFolder = new ucAddFolder(tb_existOrNot.Rows[i]["folderOrUserName"].ToString(), this, tb_existOrNot.Rows[i]["folderFullPath"].ToString(), IsPausedChecked, false, tb_existOrNot.Rows[i]["token"].ToString(), tb_existOrNot.Rows[i]["token_secret"].ToString());
                             UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
-                            GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
-                            scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
+                            GlobalConstFile.stkpnl_UC_AddNewFolder.Children.Add(UC_NewAddFolder);
+                            scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNewFolder;
 
                             //Creating File Watcher To Know Any Modifications Add/Delete/Rename Etc
                             CreateFileWatcher(tb_existOrNot.Rows[i]["folderFullPath"].ToString());
@@ -233,8 +233,8 @@ namespace SmugmugUploader
                 if (!bgw_putIntoLogEntries.IsBusy)
                     bgw_putIntoLogEntries.RunWorkerAsync(" Email > " + GlobalConstFile.SmugmugUploader_UserEmail + " About us clicked " + DateTime.Now);
 
-                AboutUs Objwindow = new AboutUs();
-                Objwindow.ShowDialog();
+                AboutUs aboutUsWindow = new AboutUs();
+                aboutUsWindow.ShowDialog();
 
             }
             catch (Exception )
@@ -840,11 +840,11 @@ namespace SmugmugUploader
             {
                 System.IO.DirectoryInfo user = new System.IO.DirectoryInfo(folderPath);
 
-                GlobalConstFile.stkpnl_UC_AddNEwFolder.Orientation = Orientation.Vertical;
+                GlobalConstFile.stkpnl_UC_AddNewFolder.Orientation = Orientation.Vertical;
                 ucAddFolder UC_NewAddFolder = new ucAddFolder(user.Name, this, folderPath, false, true, "", "");
                 UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
-                GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
-                scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
+                GlobalConstFile.stkpnl_UC_AddNewFolder.Children.Add(UC_NewAddFolder);
+                scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNewFolder;
 
                 //Creating File Watcher To Know Any Modifications Add/Delete/Rename Etc
                 CreateFileWatcher(folderPath);
@@ -1236,8 +1236,8 @@ namespace SmugmugUploader
             {
                 ucAddFolder UC_NewAddFolder = new ucAddFolder(folderName.Name, this, dir, false, true, "", "");
                 UC_NewAddFolder.Margin = new Thickness(0, 0, 0, 2);
-                GlobalConstFile.stkpnl_UC_AddNEwFolder.Children.Add(UC_NewAddFolder);
-                scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNEwFolder;
+                GlobalConstFile.stkpnl_UC_AddNewFolder.Children.Add(UC_NewAddFolder);
+                scroll_OnlineAccountCollection.Content = GlobalConstFile.stkpnl_UC_AddNewFolder;
             });
 
 
