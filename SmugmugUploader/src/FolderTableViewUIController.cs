@@ -300,14 +300,14 @@ namespace SmugmugUploader
 							if (rowRemoved) {
 								break;
 							}
-							if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey (fileToAlbum.file_name)) {
+							if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey (fileToAlbum.album_name)) {
 								if (!checkPhotoUploadedBefore (fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID)) {
 									
 									string albumId = string.Empty;
 									
-									if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue (fileToAlbum.file_name, out albumId)) {
+									if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue (fileToAlbum.album_name, out albumId)) {
 										if (!mainFrm.performQuotaFunc ("upload")) {
-											photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.file_name);
+											photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.album_name);
 											if (photoId != string.Empty) {
 												this.InvokeOnMainThread (() => {
 													uploadedPhCount = getUploadedPhCount ();
@@ -341,14 +341,14 @@ namespace SmugmugUploader
 								}
 							} else {
 								if (!checkPhotoUploadedBefore (fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID)) {
-									createSmugmugAlbum (fileToAlbum.file_name);
-									if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey (fileToAlbum.file_name)) {
+									createSmugmugAlbum (fileToAlbum.album_name);
+									if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey (fileToAlbum.album_name)) {
 										
 										string albumId = string.Empty;
 										
-										if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue (fileToAlbum.file_name, out albumId)) {
+										if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue (fileToAlbum.album_name, out albumId)) {
 											if (!mainFrm.performQuotaFunc ("upload")) {
-												photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.file_name);
+												photoId = SmugmugUploadHelper.SmugmugUpload (fileToAlbum.full_path, albumId, fileToAlbum.album_name);
 												if (photoId != string.Empty) {
 													this.InvokeOnMainThread (() => {
 														uploadedPhCount = getUploadedPhCount ();

@@ -758,7 +758,7 @@ namespace SmugmugUploader
                         if (SmugmugUploadHelper.validateSmugmugNew(GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg))
                         {
                             // Each turn waits for the gate, takes one file and sends it to the
-                            // album named by its file_name, creating that album first when no
+                            // album named by its album_name, creating that album first when no
                             // title matches.
                             while (liFilesPhotoTemp.Count > 0)
                             {
@@ -771,14 +771,14 @@ namespace SmugmugUploader
                                 // The row has left the folder list, removed or built again: its
                                 // pass ends here, and the new row takes over.
                                 if (rowRemoved) break;
-                                if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.file_name))
+                                if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.album_name))
                                 {
                                     // A file is skipped when uploadStatus has any row for its path
                                     // and user, whatever that row's uploaded flag is.
                                     if (checkPhotoUploadedBefore(fileToAlbum.full_path, GlobalConstFile.Smugmug_User_ID) == false)
                                     {
                                         string folderForUploadPics = "";
-                                        if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.file_name, out folderForUploadPics))
+                                        if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.album_name, out folderForUploadPics))
                                         {
                                             // When performQuotaFunc returns true, the whole pass
                                             // ends: the bar is shown full and the method returns,
@@ -788,7 +788,7 @@ namespace SmugmugUploader
                                                 // A non-empty result counts as success; an empty one
                                                 // moves on to the next file without a retry in this
                                                 // pass.
-                                                uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.file_name);
+                                                uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.album_name);
                                                 if (uploadIdOrNot != "")
                                                 {
                                                     this.Dispatcher.Invoke(new Action(delegate()
@@ -821,16 +821,16 @@ namespace SmugmugUploader
                                         // the album; if the title is still missing, for example
                                         // because the request failed, the file is skipped in this
                                         // pass.
-                                        createSmugmugAlbum(fileToAlbum.file_name);
+                                        createSmugmugAlbum(fileToAlbum.album_name);
 
-                                        if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.file_name))
+                                        if (GlobalConstFile.dictAlbum_Smugmug.ContainsKey(fileToAlbum.album_name))
                                         {
                                             string folderForUploadPics = "";
-                                            if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.file_name, out folderForUploadPics))
+                                            if (GlobalConstFile.dictAlbum_Smugmug.TryGetValue(fileToAlbum.album_name, out folderForUploadPics))
                                             {
                                                 if (!mainFrm.performQuotaFunc("upload"))
                                                 {
-                                                    uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.file_name);
+                                                    uploadIdOrNot = SmugmugUploadHelper.SmugmugUpload(fileToAlbum.full_path, folderForUploadPics, fileToAlbum.album_name);
                                                     if (uploadIdOrNot != "")
                                                     {
                                                         this.Dispatcher.Invoke(new Action(delegate()
