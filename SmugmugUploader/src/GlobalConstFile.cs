@@ -115,7 +115,7 @@ namespace SmugmugUploader
             return s;
         }
 
-        public static int MAC_AddessExistOrNot(String macAddress)
+        public static int MAC_AddressExistOrNot(String macAddress)
         {
             int res = 0;
             try

@@ -1102,7 +1102,7 @@ namespace SmugmugUploader
                 if (first == null)
                 {
                     String macAddress = GetMACAddress();
-                    int rowUpdated = MAC_AddessExistOrNot(macAddress, "Windows", emailAddress);
+                    int rowUpdated = MAC_AddressExistOrNot(macAddress, "Windows", emailAddress);
                     if (rowUpdated == 1)
                     {
                         GlobalConstFile.SmugmugUploader_UserEmail = emailAddress;
@@ -1168,7 +1168,7 @@ namespace SmugmugUploader
                             grid_showQuotaExpireInfo.Visibility = Visibility.Collapsed;
                         });
         }
-        public int MAC_AddessExistOrNot(string macAddress, string platform, string loginEmail)
+        public int MAC_AddressExistOrNot(string macAddress, string platform, string loginEmail)
         {
             int rowsUpdated = 0;
             try

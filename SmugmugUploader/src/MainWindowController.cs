@@ -1797,7 +1797,7 @@ namespace SmugmugUploader
 				if (obj == null)
 				{
 					string macAddress = GetMACAddress();
-					int n = MAC_AddessExistOrNot(macAddress, "Mac", emailAddress);
+					int n = MAC_AddressExistOrNot(macAddress, "Mac", emailAddress);
 
 					if (n == 1)
 					{
@@ -1878,7 +1878,7 @@ namespace SmugmugUploader
 		}
 
 
-		public int MAC_AddessExistOrNot(string macAddress, string platform, string loginEmail)
+		public int MAC_AddressExistOrNot(string macAddress, string platform, string loginEmail)
 		{
 			int n = 0;
 			try
