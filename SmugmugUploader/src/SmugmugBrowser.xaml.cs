@@ -23,16 +23,16 @@ namespace SmugmugUploader
         /// Matched case-insensitively against "NEW" and "OLD"; any other value still saves the
         /// account but skips the main window's list refresh.
         /// </summary>
-        private string callingWindowP = "";
+        private string callingWindow = "";
         public string urlToPass = "";
 
-        public SmugmugBrowser(MainWindow mainLoc,string callingWindowL)
+        public SmugmugBrowser(MainWindow mainLoc,string callingWindow)
         {
             try
             {
                 InitializeComponent();
                 mainFrm = mainLoc;
-                this.callingWindowP = callingWindowL;
+                this.callingWindow = callingWindow;
             }
             catch (Exception ex)
             {
@@ -212,12 +212,12 @@ namespace SmugmugUploader
                             GlobalConstFile.updateAccountInfoInMainDB(GlobalConstFile.SmugmugUploader_UserEmail, GlobalConstFile.Smugmug_User_Name, GlobalConstFile.Smugmug_User_ID);
 
                             //Add to List
-                            if (this.callingWindowP.ToUpper() == "NEW")
+                            if (this.callingWindow.ToUpper() == "NEW")
                             {
                                 this.mainFrm.AddNewAccountToList(arr[1],"NEW");
                                 this.mainFrm.GetAddedFolders_exist();
                             }
-                            else if (this.callingWindowP.ToUpper() == "OLD")
+                            else if (this.callingWindow.ToUpper() == "OLD")
                             {
                                 this.mainFrm.AddNewAccountToList(arr[1], "OLD");
                                 this.mainFrm.GetAddedFolders_exist();

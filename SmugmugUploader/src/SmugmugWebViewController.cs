@@ -20,7 +20,7 @@ namespace SmugmugUploader
     {
         #region Private Variables
         private MainWindowController parentObj;
-        private string callingWindowP = string.Empty;
+        private string callingWindow = string.Empty;
         bool running = true;
 
         private BackgroundWorker bgw_putIntoLogEntries;
@@ -59,11 +59,11 @@ namespace SmugmugUploader
 		{
 		}
 		
-        public SmugmugWebViewController(MainWindowController frmparentDravotiaL, string callingWindowL)
+        public SmugmugWebViewController(MainWindowController frmparentDravotiaL, string callingWindow)
             : base("SmugmugWebView")
         {
             parentObj = frmparentDravotiaL;
-            callingWindowP = callingWindowL;
+            this.callingWindow = callingWindow;
 
             bgw_putIntoLogEntries = new BackgroundWorker();
             bgw_putIntoLogEntries.DoWork += new DoWorkEventHandler(bgw_putIntoLogEntries_DoWork);
@@ -267,13 +267,13 @@ namespace SmugmugUploader
                             GlobalConstFile.addFolderOrAccountDetailsIntoDB("account", GlobalConstFile.Smugmug_User_Name, String.Empty, GlobalConstFile.Smugmug_User_ID,
                                                                             GlobalConstFile.RespToken_Smg, GlobalConstFile.RespSecret_Smg);
                             GlobalConstFile.updateAccountInfoInMainDB(GlobalConstFile.SmugmugUploader_UserEmail, GlobalConstFile.Smugmug_User_Name, GlobalConstFile.Smugmug_User_ID);
-                            if (this.callingWindowP.ToUpper() == "NEW")
+                            if (this.callingWindow.ToUpper() == "NEW")
                             {
                                 this.parentObj.AddNewAccountToList(smugUserDetails[1].ToString(), "NEW");
 
                                 this.parentObj.GetAddedFolders_exist();
                             }
-                            else if (this.callingWindowP.ToUpper() == "OLD")
+                            else if (this.callingWindow.ToUpper() == "OLD")
                             {
                                 this.parentObj.AddNewAccountToList(smugUserDetails[1].ToString(), "OLD");
 
